@@ -9,7 +9,7 @@ namespace jargon.stirfried {
 		private const string analyticsID = "UA-XXXXXXXX-X";
 		private const string appversion = "1.0001";
 		
-		private GoogleAnalyticsForApps ga = null;
+		private GoogleAnalytics ga = null;
 		private bool useanalytics = true;
 		/*
 		 * lifecycle
@@ -64,21 +64,19 @@ namespace jargon.stirfried {
 				return;
 			}
 			if (ga == null) {
-				ga = new GoogleAnalyticsForApps(analyticsID, appname, appid, appversion, Singleton<AnalyticsManager>.instance);
+				ga = new GoogleAnalytics(analyticsID, appname, appid, appversion, Singleton<AnalyticsManager>.instance);
 			}
 		}
 
 		private void _ScreenView(string screen) {
 			if (useanalytics && ga != null) {
-				ga.TrackAppview(screen);
+				ga.LogScreen(screen);
 			}
 		}
 		
 		private void _logEvent(string category, string action="", string label="", int value=0) {
 			if (useanalytics && ga != null) {
-			    // Action and label reach TrackEvent in swapped order compared with this method's
-			    // parameters.
-			    ga.TrackEvent(category, label, action, value);
+			    ga.LogEvent(category, action, label, value);
 			}
 		}
 
@@ -93,10 +91,10 @@ namespace jargon.stirfried {
 				
 			// Built here too because a pause or resume can arrive before Start has run.
 			if (ga == null) {
-				ga = new GoogleAnalyticsForApps(analyticsID, appname, appid, appversion, Singleton<AnalyticsManager>.instance);
+				ga = new GoogleAnalytics(analyticsID, appname, appid, appversion, Singleton<AnalyticsManager>.instance);
 				
 			}
-			ga.TrackSession(!pause,Model.instance.currentScene.ToString());
+			if (pause) ga.EndSession(); else ga.StartSession();
 		}
 
 		private void _acquire(SKU sku) {
@@ -104,28 +102,28 @@ namespace jargon.stirfried {
 				return;
 			}
 			// These event methods skip the null check, so calling them before ga exists throws.
-			ga.TrackEvent("Acquire", sku.title, sku.productid, sku.quant); 
+			ga.LogEvent("Acquire", sku.productid, sku.title, sku.quant); 
 		}
 		private void _prepare(SKU sku) {
 			if (!useanalytics) {
 				return;
 			}
-			ga.TrackEvent("Prepare", sku.title, sku.productid, sku.quant); 
+			ga.LogEvent("Prepare", sku.productid, sku.title, sku.quant); 
 		}
 		private void _score(float flavor, float present, float original) {
 			if (!useanalytics) {
 				return;
 			}
 			// Scores are sent as whole hundredths: 0.857 becomes 85.
-			ga.TrackEvent("Score", string.Empty, "FlavorScore", (int) (flavor*100)); 
-			ga.TrackEvent("Score", string.Empty, "PresentationScore", (int) (present*100)); 
-			ga.TrackEvent("Score", string.Empty, "OriginalityScore", (int) (original*100)); 
+			ga.LogEvent("Score", "FlavorScore", string.Empty, (int) (flavor*100)); 
+			ga.LogEvent("Score", "PresentationScore", string.Empty, (int) (present*100)); 
+			ga.LogEvent("Score", "OriginalityScore", string.Empty, (int) (original*100)); 
 		}
 		private void _complete(string recipename, float agscore, int level) {
 			if (!useanalytics) {
 				return;
 			}
-			ga.TrackEvent("Complete", level.ToString(), recipename, (int) (agscore*100)); 
+			ga.LogEvent("Complete", recipename, level.ToString(), (int) (agscore*100)); 
 		}
 		private void _purchase(string id, float price) {
 			

@@ -563,11 +563,11 @@ public class Cook : MonoBehaviour, Grid.Listener
             cook.onWok(o);
         }
         /// <summary>
-        /// Outside SERVER mode, a failure leaves the basic wok hidden and waitingforwok set.
+        /// Offline, a failure leaves the basic wok hidden and waitingforwok set.
         /// </summary>
         public void onFailed (Inventory _inventory)
         {
-            if(Singleton<Configuration>.instance.mode == Configuration.Mode.SERVER)
+            if(!Singleton<Configuration>.instance.offline)
             {
                 Application.LoadLevel("NetworkError");
             }

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using jargon.unity.x;
 using jargon.stirfried.application.iap;
-using jargon.stirfried.util;
 using System;
 
 namespace jargon.stirfried

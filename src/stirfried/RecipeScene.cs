@@ -1,7 +1,5 @@
 using UnityEngine;
-using jargon.logging;
 using jargon.unity.x;
-using jargon.stirfried.application.account;
 using jargon.stirfried.application.iap;
 
 namespace jargon.stirfried
@@ -181,7 +179,7 @@ namespace jargon.stirfried
 
 			if (fetching)
 			{
-				if (jargon.unity.x.SKUManager.instance.hasFetched())
+				if (jargon.stirfried.SKUManager.instance.hasFetched())
 				{
 					fetching = false;
 					RecipeManager.instance.Open(this,this);

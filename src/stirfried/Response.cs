@@ -1,6 +1,5 @@
 using UnityEngine;
 using jargon.unity.x;
-using jargon.logging;
 
 namespace jargon.stirfried
 {

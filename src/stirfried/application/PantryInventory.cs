@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-using jargon.unity.ui;
 
 namespace jargon.stirfried.application
 {

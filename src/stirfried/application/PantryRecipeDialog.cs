@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-using jargon.unity.ui;
 using jargon.stirfried.application.serveviews;
 
 namespace jargon.stirfried.application

@@ -198,9 +198,9 @@ namespace jargon.stirfried.grid {
 		}
 
 		private void onPrepFailed(SKU sku) {
-			// Outside release mode a failed load leaves the slot occupied with the spinner on, for
+			// Outside Live mode a failed load leaves the slot occupied with the spinner on, for
 			// inspection.
-			if (Singleton<Configuration>.instance.mode == Configuration.Mode.Release) {
+			if (Singleton<Configuration>.instance.mode == StirFried.Mode.Live) {
 				occupiedsku = null;
 				spinner.gameObject.SetActive(false);
 				Application.LoadLevel("NetworkError");

@@ -77,7 +77,7 @@ namespace jargon.stirfried.recipe
 		{
 			if (fetching)
 			{
-				if (jargon.unity.x.SKUManager.instance.hasFetched())
+				if (jargon.stirfried.SKUManager.instance.hasFetched())
 				{
 					fetching = false;
 					setSKU();
@@ -174,13 +174,13 @@ namespace jargon.stirfried.recipe
 			else
 			{
 				// Takes the first "advancement" SKU tagged "recipe.<level>", if there is one.
-				List<SKU> skus = jargon.unity.x.SKUManager.instance.allSKUs("advancement",null,"recipe." + level);
+				List<SKU> skus = jargon.stirfried.SKUManager.instance.allSKUs("advancement",null,"recipe." + level);
 				if (skus.Count > 0)
 				{
 					sku = skus[0];
 				}
 			
-				recipesavailable = jargon.unity.x.SKUManager.instance.levelRecipes(level).Count > 0;
+				recipesavailable = jargon.stirfried.SKUManager.instance.levelRecipes(level).Count > 0;
 				lockicon.SetActive(!unlocked());
 			}
 

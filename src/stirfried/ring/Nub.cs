@@ -1,6 +1,4 @@
 using UnityEngine;
-using jargon.stirfried.model;
-using jargon.logging;
 
 namespace jargon.stirfried.ring
 {

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Security.Cryptography;
 using UnityEngine;
-using DBG = jargon.unity.x.Debugger;
+using DBG = jargon.unity.x.DBG;
 
 namespace jargon.unity.x
 {
