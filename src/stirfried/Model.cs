@@ -23,7 +23,7 @@ namespace jargon.stirfried {
 		/// Legacy binary save. It is read only when model.xml cannot be loaded, and written only
 		/// when the XML save fails.
 		/// </summary>
-		public readonly static string PATHDAT = Application.persistentDataPath + "stirfrieddata.dat";
+		public readonly static string PATHDAT = Application.persistentDataPath + "/stirfrieddata.dat";
 
 		public static Model instance = new Model(); // model data
 

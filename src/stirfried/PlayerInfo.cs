@@ -2,6 +2,7 @@ using UnityEngine;
 
 namespace jargon.stirfried
 {
+  [System.Serializable]
   public class PlayerInfo
   {
     public string nickname;

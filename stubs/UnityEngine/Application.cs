@@ -150,7 +150,7 @@ namespace UnityEngine
     public static string deviceUniqueIdentifier { get { return "0"; } }
     public static string graphicsDeviceName { get { return "none"; } }
     public static int graphicsMemorySize { get { return 0; } }
-    public static string operatingSystem { get { return "Android OS (stand-in)"; } }
+    public static string operatingSystem { get { return "Android OS 4.4.2"; } }
     public static int processorCount { get { return Environment.ProcessorCount; } }
     public static string processorType { get { return "stand-in"; } }
     public static bool supportsGyroscope { get { return false; } }

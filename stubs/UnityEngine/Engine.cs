@@ -91,6 +91,7 @@ namespace UnityEngine
     /// <summary>Runs one frame of 1/30 s.</summary>
     public static void Frame()
     {
+      WWW.Pace();
       Time.Advance();
       var live = Behaviours();
       foreach (var c in live) Start(c);

@@ -25,8 +25,9 @@ namespace UnityEngine
   public class WWW : IDisposable
   {
     static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
-    /// <summary>Every request, for the host and the tests to read: "GET url" or "POST url".</summary>
-    public static event Action<string> Requested;
+    static int inFlight;
+    /// <summary>While an http request is in flight, a frame takes its real length.</summary>
+    internal static void Pace() { if (inFlight > 0) System.Threading.Thread.Sleep((int)(Time.frameLength * 1000)); }
 
     byte[] body;
     volatile bool finished;
@@ -52,8 +53,7 @@ namespace UnityEngine
     public WWW(string url, byte[] postData, Dictionary<string, string> headers)
     {
       this.url = url;
-      Debug.Log("WWW " + (postData == null ? "GET " : "POST ") + url);
-      if (Requested != null) Requested((postData == null ? "GET " : "POST ") + url);
+      Debug.Log("WWW " + (postData == null ? "GET " + url : "POST " + url + " " + Encoding.UTF8.GetString(postData)));
       if (url.StartsWith("http://") || url.StartsWith("https://")) Send(url, postData, headers);
       else Read(url.StartsWith("file://") ? url.Substring(7) : url);
     }
@@ -67,6 +67,7 @@ namespace UnityEngine
 
     void Send(string url, byte[] postData, Dictionary<string, string> headers)
     {
+      System.Threading.Interlocked.Increment(ref inFlight);
       Task.Run(async () =>
       {
         try
@@ -83,6 +84,7 @@ namespace UnityEngine
         }
         catch (Exception e) { error = e.Message; }
         finished = true;
+        System.Threading.Interlocked.Decrement(ref inFlight);
       });
     }
 

@@ -7,18 +7,23 @@ using Xunit;
 
 namespace Game.Tests
 {
-  /// <summary>A fresh engine with its own persistent folder for each test.</summary>
+  /// <summary>
+  /// A fresh engine, model and persistent folder for each test. The game keeps its save paths in
+  /// static readonly fields, so the folder is one per test run and emptied before each test.
+  /// </summary>
   public abstract class Host : IDisposable
   {
-    protected readonly string folder;
+    protected static readonly string folder = Path.Combine(Path.GetTempPath(), "stirfried-test-" + Guid.NewGuid().ToString("N"));
 
     protected Host()
     {
-      folder = Path.Combine(Path.GetTempPath(), "stirfried-test-" + Guid.NewGuid().ToString("N"));
+      if (Directory.Exists(folder)) Directory.Delete(folder, true);
       Directory.CreateDirectory(folder);
       Engine.Reset();
       Application.persistentDataPath = folder;
       Debug.Quiet = true;
+      jargon.stirfried.Model.instance = new jargon.stirfried.Model();
+      jargon.stirfried.StirFried.offline = true;
     }
 
     /// <summary>Runs frames until the condition holds, at most the given seconds of game time.</summary>
@@ -35,7 +40,6 @@ namespace Game.Tests
     public virtual void Dispose()
     {
       Engine.Reset();
-      try { Directory.Delete(folder, true); } catch (IOException) { }
     }
   }
 }

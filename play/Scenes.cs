@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace Play
+{
+  /// <summary>Registers each scene builder with the engine by scene name.</summary>
+  public static class Scenes
+  {
+    public static void Register()
+    {
+      Engine.RegisterScene("Landing", LandingScene.Build);
+      Engine.RegisterScene("Home", HomeScene.Build);
+      Engine.RegisterScene("Awards", AwardsScene.Build);
+      Engine.RegisterScene("More", MoreScene.Build);
+      Engine.RegisterScene("NetworkError", NetworkErrorScene.Build);
+    }
+  }
+}

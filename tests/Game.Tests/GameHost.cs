@@ -1,0 +1,33 @@
+using System.Linq;
+using UnityEngine;
+
+namespace Game.Tests
+{
+  /// <summary>The game started as the play program starts it: Landing, then Home.</summary>
+  public abstract class GameHost : Host
+  {
+    protected readonly Play.Player player = new Play.Player();
+
+    protected GameHost(bool start = true)
+    {
+      if (start) player.Start();
+    }
+
+    protected void Do(params string[] lines)
+    {
+      foreach (var line in lines) player.Execute(line);
+    }
+
+    protected static GameObject Find(string name) { return GameObject.Find(name); }
+
+    protected static string Text(string name) { return Find(name).GetComponent<TextMesh>().text; }
+
+    protected static bool Red(string name) { return Find(name).GetComponent<TextMesh>().color == Color.red; }
+
+    protected static bool Shown(string name) { var g = Find(name); return g != null && g.activeInHierarchy; }
+
+    protected string Said { get { return player.output.ToString(); } }
+
+    protected static T Scene<T>() where T : Component { return Find("Scene").GetComponentsInChildren<T>(true).First(); }
+  }
+}
