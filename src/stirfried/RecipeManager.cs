@@ -119,6 +119,7 @@ namespace jargon.stirfried
       public void onCompleted(Inventory inventory, UnityEngine.Object o)
       {
         this.recipe.onRecipeLoaded(o, sku);
+        inventory.cache(instance.mono, new AvatarCallback(recipe, sku), sku.avatar, sku.getVersion());
       }
 
       public void onFailed(Inventory inventory)

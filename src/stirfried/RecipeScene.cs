@@ -442,6 +442,7 @@ namespace jargon.stirfried
 			recipedata = Model.instance.player.customrecipes[index];
 
 			onRecipeData();
+			deletebtn.SetActive(true);
 
 			ShowAvatar(recipedata.avatar);
 		}
@@ -615,7 +616,7 @@ namespace jargon.stirfried
 			{
 				// A failed delete of the avatar file is only logged; the recipe is still removed
 				// from the list.
-				System.IO.File.Delete(recipedata.avatar);
+				System.IO.File.Delete(Application.persistentDataPath + recipedata.avatar);
 			}
 			catch (System.Exception e)
 			{
