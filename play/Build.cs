@@ -30,6 +30,7 @@ namespace Play
     public static TextMesh Text(string name, GameObject parent, string text = "")
     {
       var t = Add<TextMesh>(name, parent);
+      t.gameObject.AddComponent<MeshRenderer>();
       t.text = text;
       return t;
     }

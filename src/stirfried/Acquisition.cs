@@ -29,9 +29,10 @@ namespace jargon.stirfried {
 
 				string pricestr = null;
 				if (priceval > 0) {
-					pricestr = "Unlock: " + IAPManager.getLocalizedPrice(model.pendingsku);
+					pricestr = IAPManager.getLocalizedPrice(model.pendingsku);
 					if (pricestr == null)
 						pricestr = "$" + priceval.ToString("F2");
+					pricestr = "Unlock: " + pricestr;
 				} else {
 					pricestr = "$0.00 (free)";
 				}

@@ -107,6 +107,18 @@ namespace UnityEngine
 
     public static GameObject Find(string name)
     {
+      int slash = name.IndexOf('/');
+      if (slash > 0)
+      {
+        // A path: an active object named by the first part, then its descendants.
+        foreach (var g in Engine.Scene())
+          if (g.name == name.Substring(0, slash) && g.activeInHierarchy)
+          {
+            var t = g.transform.Find(name.Substring(slash + 1));
+            if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+          }
+        return null;
+      }
       foreach (var g in Engine.Scene())
         if (g.name == name && g.activeInHierarchy) return g;
       return null;
