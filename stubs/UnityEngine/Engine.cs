@@ -91,7 +91,8 @@ namespace UnityEngine
     /// <summary>Runs one frame of 1/30 s.</summary>
     public static void Frame()
     {
-      WWW.Pace();
+      // While a script waits on a request still in flight, a frame takes its real length.
+      if (coroutines.Any(c => c.waiting is WWW && !((WWW)c.waiting).isDone)) System.Threading.Thread.Sleep((int)(Time.frameLength * 1000));
       Time.Advance();
       var live = Behaviours();
       foreach (var c in live) Start(c);
@@ -187,11 +188,18 @@ namespace UnityEngine
 
     // ---- reflection ---------------------------------------------------------------------------
 
-    internal static IEnumerable<MethodInfo> Methods(Type t, string name)
+    static readonly Dictionary<Tuple<Type, string>, MethodInfo[]> methods = new Dictionary<Tuple<Type, string>, MethodInfo[]>();
+
+    internal static IEnumerable<MethodInfo> Methods(Type type, string name)
     {
-      for (; t != null && t != typeof(object); t = t.BaseType)
+      var key = Tuple.Create(type, name);
+      MethodInfo[] found;
+      if (methods.TryGetValue(key, out found)) return found;
+      var list = new List<MethodInfo>();
+      for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
         foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-          if (m.Name == name && !m.IsGenericMethod) yield return m;
+          if (m.Name == name && !m.IsGenericMethod) list.Add(m);
+      return methods[key] = list.ToArray();
     }
 
     internal static object Invoke(object target, MethodInfo m, object[] args)

@@ -25,10 +25,6 @@ namespace UnityEngine
   public class WWW : IDisposable
   {
     static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
-    static int inFlight;
-    /// <summary>While an http request is in flight, a frame takes its real length.</summary>
-    internal static void Pace() { if (inFlight > 0) System.Threading.Thread.Sleep((int)(Time.frameLength * 1000)); }
-
     byte[] body;
     volatile bool finished;
     public string url { get; private set; }
@@ -67,7 +63,6 @@ namespace UnityEngine
 
     void Send(string url, byte[] postData, Dictionary<string, string> headers)
     {
-      System.Threading.Interlocked.Increment(ref inFlight);
       Task.Run(async () =>
       {
         try
@@ -84,7 +79,6 @@ namespace UnityEngine
         }
         catch (Exception e) { error = e.Message; }
         finished = true;
-        System.Threading.Interlocked.Decrement(ref inFlight);
       });
     }
 
