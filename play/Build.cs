@@ -9,7 +9,7 @@ namespace Play
     public static GameObject Obj(string name, GameObject parent)
     {
       var g = new GameObject(name);
-      if (parent != null) g.transform.parent = parent.transform;
+      if (parent != null) g.transform.SetParent(parent.transform, false);
       return g;
     }
 

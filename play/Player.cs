@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using UnityEngine;
+using jargon.stirfried;
 
 namespace Play
 {
@@ -205,6 +206,14 @@ namespace Play
       var text = g.GetComponent<TextMesh>();
       if (text != null && !string.IsNullOrEmpty(text.text)) line += " \"" + text.text.Replace("\n", "\\n") + "\"";
       if (text != null && text.color == Color.red) line += " (red)";
+      var bar = g.GetComponent<jargon.stirfried.application.ProgressBar>();
+      if (bar != null) line += " " + Mathf.RoundToInt((bar.horizontal ? bar.fullbar.transform.localScale.x : bar.fullbar.transform.localScale.y) * 100) + "%";
+      // Where to touch it: the screen point of an object with a collider.
+      if (g.GetComponent<Collider>() != null && Camera.main != null && g.GetComponent<Command>() == null)
+      {
+        var p = Camera.main.WorldToScreenPoint(g.transform.position);
+        line += " @" + Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.y);
+      }
       Say(line);
       foreach (Transform child in g.transform)
         if (child.gameObject.activeSelf) Show(child.gameObject, depth + 1);

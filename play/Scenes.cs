@@ -11,6 +11,7 @@ namespace Play
       Engine.RegisterScene("Home", HomeScene.Build);
       Engine.RegisterScene("Recipe", RecipeSceneBuilder.Build);
       Engine.RegisterScene("Market", MarketScene.Build);
+      Engine.RegisterScene("Pantry", PantryScene.Build);
       Engine.RegisterScene("Awards", AwardsScene.Build);
       Engine.RegisterScene("More", MoreScene.Build);
       Engine.RegisterScene("NetworkError", NetworkErrorScene.Build);

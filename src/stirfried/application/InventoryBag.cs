@@ -6,5 +6,10 @@ namespace jargon.stirfried.application
 	public class InventoryBag : MonoBehaviour
 	{
 		public PantryInventory inventory;
+
+		void OnMouseDown()
+		{
+			inventory.DialogOpen();
+		}
 	}
 }
