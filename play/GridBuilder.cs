@@ -7,14 +7,14 @@ namespace Play
   /// <summary>A grid page of nubs named nub1, nub2, ...: tap one with "press nub1/avatar".</summary>
   static class GridBuilder
   {
-    public static Grid Build(string name, GameObject parent, int nubs)
+    public static Grid Build(string name, GameObject parent, int nubs, string nubname = "nub")
     {
       var g = Obj(name, parent);
       var grid = g.AddComponent<Grid>();
       grid.nubs = new Nub[nubs];
       for (int i = 0; i < nubs; i++)
       {
-        var nub = Add<Nub>("nub" + (i + 1), g);
+        var nub = Add<Nub>(nubname + (i + 1), g);
         nub.id = i;
         nub.transform.localPosition = new Vector3(-5 + 2 * i, -2, 0);
         nub.avatar = Add<GridAvatar>("avatar", nub.gameObject);

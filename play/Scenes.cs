@@ -12,6 +12,8 @@ namespace Play
       Engine.RegisterScene("Recipe", RecipeSceneBuilder.Build);
       Engine.RegisterScene("Market", MarketScene.Build);
       Engine.RegisterScene("Pantry", PantryScene.Build);
+      Engine.RegisterScene("Cook", CookScene.Build);
+      Engine.RegisterScene("Ad", AdScene.Build);
       Engine.RegisterScene("Awards", AwardsScene.Build);
       Engine.RegisterScene("More", MoreScene.Build);
       Engine.RegisterScene("NetworkError", NetworkErrorScene.Build);

@@ -519,11 +519,11 @@ namespace jargon.stirfried.application
 			}
 			
 			if (fList != null) {
-				// picker returns an empty string when the list is empty, so parse still receives a
-				// string rather than null.
+				// picker returns an empty string when the list is empty, and null for a factor
+				// with no remarks, which gives an empty verdict.
 				result = picker(fList, judge);
 			}
-			return parse(result);
+			return (result != null) ? parse(result) : string.Empty;
 		}
 		
 		private string _getDifficultyVerdict(Judge judge)

@@ -183,7 +183,7 @@ namespace jargon.stirfried.application {
 		private void processQueue() {
 			for(int i=0; i<pendingGestures.Count; i++) {
 				GestureManager.Gesture gesture = pendingGestures[i];
-				
+				int unmatched = events.Count;
 				for(int j=0;j<events.Count; j++) {
 					TimelineEvent te = events[j];
 					if( te.gesturetype == gesture.type ) {
@@ -205,10 +205,10 @@ namespace jargon.stirfried.application {
 					}
 				}
 				
-				// A flip is also sent to GestureManager here, even if it already matched a prompt
-				// in process, which passes it on as well.
+				// A flip with no prompt to match is sent to GestureManager here; a matched one was
+				// passed on by process with its timed rank.
 				if( gesture.type == GestureManager.Gesture.Type.Flip ) {
-					GestureManager.instance.processGesture( gesture );
+					if( events.Count == unmatched ) GestureManager.instance.processGesture( gesture );
 					fliphint.SetActive(false);
 				}
 			}
