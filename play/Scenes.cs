@@ -14,6 +14,7 @@ namespace Play
       Engine.RegisterScene("Pantry", PantryScene.Build);
       Engine.RegisterScene("Cook", CookScene.Build);
       Engine.RegisterScene("Ad", AdScene.Build);
+      Engine.RegisterScene("Serve", ServeScene.Build);
       Engine.RegisterScene("Awards", AwardsScene.Build);
       Engine.RegisterScene("More", MoreScene.Build);
       Engine.RegisterScene("NetworkError", NetworkErrorScene.Build);

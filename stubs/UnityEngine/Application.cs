@@ -211,14 +211,16 @@ namespace UnityEngine
       pending = new TouchScreenKeyboard { text = text };
       return pending;
     }
-    /// <summary>The host types a line: the open keyboard is done with that text.</summary>
+    /// <summary>The host types a line into the open keyboard; the next frame it is done.</summary>
     public static bool Type(string text)
     {
       if (pending == null) return false;
-      pending.text = text;
-      pending.done = true;
-      pending.active = false;
+      var keyboard = pending;
+      keyboard.text = text;
       pending = null;
+      Engine.Frame();
+      keyboard.done = true;
+      keyboard.active = false;
       return true;
     }
   }

@@ -179,11 +179,15 @@ namespace jargon.stirfried.facebook
 			}
 			
 			// When logged out the fields stay stored and the listener is not replaced, so a later
-			// share or photo lookup posts them.
+			// share or photo lookup posts them; this listener is told the share was cancelled.
 			if (FB.IsLoggedIn)
 			{
 				sharelistener = listener;
 				_Share();
+			}
+			else if (listener != null)
+			{
+				listener.FBShareCancel();
 			}
 		}
 		
