@@ -43,6 +43,7 @@ namespace Play
           case "type": Say(TouchScreenKeyboard.Type(line.Trim().Substring(4).Trim()) ? "typed" : "no keyboard is open"); Engine.Frame(); break;
           case "send": Send(Arg(words, 1), Arg(words, 2), words.Length > 3 ? string.Join(" ", words.Skip(3)) : null); break;
           case "wait": Engine.Run(F(words, 1)); break;
+          case "load": if (Engine.HasScene(Arg(words, 1))) { Application.LoadLevel(words[1]); Engine.Frame(); } else Say("no scene named " + words[1]); break;
           case "show": Show(); break;
           case "quit": quit = true; break;
           default: Say("unknown command " + words[0]); break;
@@ -153,6 +154,14 @@ namespace Play
       Pointer(TouchPhase.Began, from, Vector2.zero);
       g.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
       Engine.Frame();
+      // A long press first, as a drag on a touch screen starts.
+      for (int i = 0; i < 9; i++)
+      {
+        Pointer(TouchPhase.Stationary, from, Vector2.zero);
+        Input.mouseButtons.Add(0);
+        if (g) g.SendMessage("OnMouseDrag", SendMessageOptions.DontRequireReceiver);
+        Engine.Frame();
+      }
       for (int i = 1; i <= steps; i++)
       {
         Pointer(TouchPhase.Moved, from + (to - from) * ((float)i / steps), Vector2.zero);

@@ -16,6 +16,9 @@ namespace Play
       Engine.RegisterScene("Ad", AdScene.Build);
       Engine.RegisterScene("Serve", ServeScene.Build);
       Engine.RegisterScene("Awards", AwardsScene.Build);
+      Engine.RegisterScene("Ring", Examples.Ring);
+      Engine.RegisterScene("Trac", Examples.Trac);
+      Engine.RegisterScene("DnD", Examples.DnD);
       Engine.RegisterScene("More", MoreScene.Build);
       Engine.RegisterScene("NetworkError", NetworkErrorScene.Build);
     }

@@ -327,10 +327,16 @@ namespace UnityEngine
     public void DetachChildren() { foreach (var c in children.ToList()) c.parent = null; }
     public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t._parent) if (t == p) return true; return false; }
 
+    /// <summary>World position: the parent's position plus the local position turned by the parent's rotation.</summary>
     public Vector3 position
     {
-      get { return _parent == null ? localPosition : _parent.position + localPosition; }
-      set { localPosition = _parent == null ? value : value - _parent.position; }
+      get { return _parent == null ? localPosition : _parent.position + Turn(_parent.rotation) * localPosition; }
+      set { localPosition = _parent == null ? value : Quaternion.Inverse(Turn(_parent.rotation)) * (value - _parent.position); }
+    }
+    static Quaternion Turn(Quaternion q)
+    {
+      float n = (float)Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
+      return n < 1e-6f ? Quaternion.identity : new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
     }
     public Quaternion rotation
     {
