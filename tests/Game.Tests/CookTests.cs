@@ -115,8 +115,8 @@ namespace Game.Tests
       Do("press nub2/avatar", "wait 65", "press ForceFlip", "wait 2", "press Stock_plate");
       Assert.Equal("Ad", Application.loadedLevelName);
       var judge = new GameObject("judge").AddComponent<Judge>();
-      judge.burnPenalty = new[] { "The [burnt] was burnt." };
-      Assert.Contains("burnt", string.Join(" ", Evaluator.instance.getVerdict(judge)));
+      judge.burnPenalty = new[] { "The {$burned_ingredient} was burnt." };
+      Assert.Contains("The Chicken was burnt.", Evaluator.instance.getVerdict(judge));
     }
 
     [Fact]

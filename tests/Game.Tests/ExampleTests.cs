@@ -8,16 +8,6 @@ namespace Game.Tests
   /// <summary>J22 the carousel, the tray and drag and drop, each in its example scene.</summary>
   public class ExampleTests : GameHost
   {
-    readonly List<string> log = new List<string>();
-
-    public ExampleTests() { Debug.Logged += log.Add; }
-
-    public override void Dispose()
-    {
-      Debug.Logged -= log.Add;
-      base.Dispose();
-    }
-
     [Fact]
     public void TheCarouselLoadsItsUnitsAndReportsTheFocusAsItSpins()
     {

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
@@ -7,10 +8,19 @@ namespace Game.Tests
   public abstract class GameHost : Host
   {
     protected readonly Play.Player player = new Play.Player();
+    /// <summary>Every line the game logged since the test began.</summary>
+    protected readonly List<string> log = new List<string>();
 
     protected GameHost(bool start = true)
     {
+      Debug.Logged += log.Add;
       if (start) player.Start();
+    }
+
+    public override void Dispose()
+    {
+      Debug.Logged -= log.Add;
+      base.Dispose();
     }
 
     protected void Do(params string[] lines)

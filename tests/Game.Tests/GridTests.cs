@@ -131,29 +131,22 @@ namespace Game.Tests
       public void onFailed(Inventory inventory) { failed++; }
     }
 
-    readonly List<string> log = new List<string>();
-
     [Fact]
     public void EachRequestIsAnsweredOnceAndALoadedBundleComesFromMemory()
     {
-      Debug.Logged += log.Add;
-      try
-      {
-        var first = new Counter();
-        var second = new Counter();
-        Singleton<Inventory>.instance.cache(Singleton<Inventory>.instance, first, "avatar_ing_rice", 1);
-        Singleton<Inventory>.instance.cache(Singleton<Inventory>.instance, second, "avatar_ing_rice", 1);
-        Engine.Run(1f);
-        Assert.Equal(1, first.completed);
-        Assert.Equal(1, second.completed);
-        Assert.Same(first.asset, second.asset);
-        var third = new Counter();
-        Singleton<Inventory>.instance.cacheLocal(third, "avatar_ing_rice", 1);
-        Engine.Run(0.5f);
-        Assert.Equal(1, third.completed);
-        Assert.Single(log, l => l.Contains("avatar_ing_rice"));
-      }
-      finally { Debug.Logged -= log.Add; }
+      var first = new Counter();
+      var second = new Counter();
+      Singleton<Inventory>.instance.cache(Singleton<Inventory>.instance, first, "avatar_ing_rice", 1);
+      Singleton<Inventory>.instance.cache(Singleton<Inventory>.instance, second, "avatar_ing_rice", 1);
+      Engine.Run(1f);
+      Assert.Equal(1, first.completed);
+      Assert.Equal(1, second.completed);
+      Assert.Same(first.asset, second.asset);
+      var third = new Counter();
+      Singleton<Inventory>.instance.cacheLocal(third, "avatar_ing_rice", 1);
+      Engine.Run(0.5f);
+      Assert.Equal(1, third.completed);
+      Assert.Single(log, l => l.Contains("avatar_ing_rice"));
     }
 
     [Fact]

@@ -10,10 +10,6 @@ namespace Game.Tests
   /// <summary>J14 awards, J15 more, J18 sound and music, J19 analytics.</summary>
   public class MenuTests : GameHost
   {
-    readonly List<string> log = new List<string>();
-
-    public MenuTests() { Debug.Logged += log.Add; }
-
     [Fact]
     public void AwardsListsTheSavedAchievementsByPage()
     {
@@ -89,10 +85,5 @@ namespace Game.Tests
       Assert.Contains(log, l => l.Contains("ea=SessionEnd"));
     }
 
-    public override void Dispose()
-    {
-      Debug.Logged -= log.Add;
-      base.Dispose();
-    }
   }
 }

@@ -12,12 +12,9 @@ namespace Game.Tests
   /// <summary>J12 serve in ProChef, J13 serve in Home Cooking, J20 Facebook, J21 SessionM.</summary>
   public class ServeTests : GameHost
   {
-    readonly List<string> log = new List<string>();
-
     public ServeTests()
     {
       Model.instance.firstplay = false;
-      Debug.Logged += log.Add;
       Stock();
     }
 
@@ -26,12 +23,6 @@ namespace Game.Tests
       var broccoli = Singleton<SKUManager>.instance.allSKUs().First(s => s.productid == "ing.broccoli");
       broccoli.quant = 1;
       if (!Model.instance.pantry.Contains(broccoli)) Model.instance.pantry.Add(broccoli);
-    }
-
-    public override void Dispose()
-    {
-      Debug.Logged -= log.Add;
-      base.Dispose();
     }
 
     /// <summary>A round cooked with broccoli, then served.</summary>
