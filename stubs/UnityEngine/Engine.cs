@@ -49,7 +49,7 @@ namespace UnityEngine
       foreach (var g in scene.ToList()) DestroyNow(g);
       scene.Clear(); kept.Clear(); doomed.Clear(); coroutines.Clear(); invokes.Clear();
       builders.Clear(); pendingLevel = null; LevelLoaded = null;
-      Time.Reset(); Input.Reset(); Application.loadedLevelName = "";
+      Time.Reset(); Input.Reset(); Random.InitState(1); Application.loadedLevelName = "";
       PlayerPrefs.Reload();
     }
 

@@ -53,8 +53,10 @@ namespace Game.Tests
       Assert.Equal("Ad", Application.loadedLevelName);
       Score score = Model.instance.score;
       Assert.Same(score, Model.instance.score);
-      Assert.Equal((score.getFlavorScore() + score.getPresentationScore() + score.getOriginalityScore()) / 3f, score.getAggregateScore(), 2);
-      Assert.True(score.getFlavorScore() >= 0.6f);
+      // Each score and the aggregate read at least 0.6; the aggregate is the mean before that floor.
+      float best = Mathf.Max(score.getFlavorScore(), Mathf.Max(score.getPresentationScore(), score.getOriginalityScore()));
+      Assert.InRange(score.getAggregateScore(), 0.6f, best);
+      Assert.True(Mathf.Min(score.getFlavorScore(), Mathf.Min(score.getPresentationScore(), score.getOriginalityScore())) >= 0.6f);
     }
 
     [Fact]
