@@ -6,7 +6,6 @@ namespace UnityEngine
   {
     public AndroidJavaObject(string className, params object[] args) { }
     public void Call(string method, params object[] args) { }
-    public T Call<T>(string method, params object[] args) { return default(T); }
     public T CallStatic<T>(string method, params object[] args) { return default(T); }
   }
 

@@ -13,7 +13,7 @@ namespace UnityEngine
   public enum ThreadPriority { Low, BelowNormal, Normal, High }
   public enum DeviceType { Unknown, Handheld, Console, Desktop }
   public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-  public enum KeyCode { None, Escape, LeftArrow, RightArrow, UpArrow, DownArrow, Return, Space }
+  public enum KeyCode { None, Escape, LeftArrow, RightArrow }
 
   public static class Application
   {
@@ -62,7 +62,6 @@ namespace UnityEngine
 
     public static void LoadLevel(string name) { Engine.LoadLevel(name); }
     public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
-    public static void Quit() { Debug.Log("Application.Quit"); }
   }
 
   public static class Time
@@ -73,15 +72,13 @@ namespace UnityEngine
     public static float realtimeSinceStartup { get; private set; }
     public static float fixedDeltaTime = 0.02f;
     public static float timeScale = 1f;
-    public static int frameCount { get; private set; }
     internal static void Advance()
     {
       deltaTime = frameLength * timeScale;
       time += deltaTime;
       realtimeSinceStartup += frameLength;
-      frameCount++;
     }
-    internal static void Reset() { time = deltaTime = realtimeSinceStartup = 0; frameCount = 0; timeScale = 1; }
+    internal static void Reset() { time = deltaTime = realtimeSinceStartup = 0; timeScale = 1; }
   }
 
   public static class Debug
@@ -96,7 +93,6 @@ namespace UnityEngine
     }
     public static void Log(object message) { Write(message == null ? "Null" : message.ToString()); }
     public static void Log(object message, Object context) { Log(message); }
-    public static void LogWarning(object message) { Write("Warning: " + message); }
     public static void LogError(object message) { Write("Error: " + message); }
     public static void LogException(Exception e) { Write("Exception: " + e); }
   }
@@ -129,7 +125,6 @@ namespace UnityEngine
     public static int GetInt(string key) { return GetInt(key, 0); }
     public static int GetInt(string key, int def) { int i; return int.TryParse(GetString(key, null), out i) ? i : def; }
     public static void SetInt(string key, int value) { Values[key] = value.ToString(); }
-    public static bool HasKey(string key) { return Values.ContainsKey(key); }
     public static void DeleteKey(string key) { Values.Remove(key); }
     public static void Save()
     {
@@ -237,10 +232,6 @@ namespace UnityEngine
   public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
   [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
   public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
-  [AttributeUsage(AttributeTargets.Field)]
-  public class SerializeField : Attribute { }
-  [AttributeUsage(AttributeTargets.Field)]
-  public class HideInInspector : Attribute { }
 
   public class UnityException : Exception { public UnityException(string m) : base(m) { } }
 }

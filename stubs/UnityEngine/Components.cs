@@ -22,7 +22,6 @@ namespace UnityEngine
     Material _material;
     public bool enabled = true;
     public Material material { get { return _material ?? (_material = new Material()); } set { _material = value; } }
-    public Material sharedMaterial { get { return material; } set { material = value; } }
     public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
   }
   public class MeshRenderer : Renderer { }
@@ -37,7 +36,6 @@ namespace UnityEngine
     public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
     public void ReadPixels(Rect source, int x, int y) { }
     public byte[] EncodeToJPG() { return new byte[0]; }
-    public byte[] EncodeToPNG() { return new byte[0]; }
   }
   public class RenderTexture : Texture
   {
@@ -69,7 +67,7 @@ namespace UnityEngine
   public class AudioSource : Behaviour
   {
     public AudioClip clip;
-    public bool loop, mute;
+    public bool loop;
     public float volume = 1f;
     public bool isPlaying { get; private set; }
     /// <summary>The last clip played with PlayOneShot.</summary>
@@ -84,7 +82,6 @@ namespace UnityEngine
   {
     public bool isPlaying { get; private set; }
     public void Play() { isPlaying = true; }
-    public void Stop() { isPlaying = false; }
   }
 
   public class AnimationState
@@ -163,11 +160,7 @@ namespace UnityEngine
     public static int StringToHash(string name) { return name == null ? 0 : name.GetHashCode(); }
     public void StopPlayback() { }
     public void SetTrigger(string name) { parameters[name] = true; }
-    public void ResetTrigger(string name) { parameters.Remove(name); }
     public void SetBool(string name, bool value) { parameters[name] = value; }
-    public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && (bool)v; }
-    public void SetInteger(string name, int value) { parameters[name] = value; }
-    public void SetFloat(string name, float value) { parameters[name] = value; }
     public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo { state = state }; }
   }
 

@@ -8,22 +8,18 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-  public class YieldInstruction { }
-  public sealed class Coroutine : YieldInstruction
+  public sealed class Coroutine
   {
     internal MonoBehaviour owner;
     internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-    internal IEnumerator root;
     internal object waiting;
     internal bool done;
   }
-  public sealed class WaitForSeconds : YieldInstruction
+  public sealed class WaitForSeconds
   {
     internal float seconds;
     public WaitForSeconds(float seconds) { this.seconds = seconds; }
   }
-  public sealed class WaitForEndOfFrame : YieldInstruction { }
-  public sealed class WaitForFixedUpdate : YieldInstruction { }
 
   /// <summary>What the host (the play program, the tests) calls to run the engine.</summary>
   public static class Engine
@@ -100,10 +96,9 @@ namespace UnityEngine
       Physics.Step();
       foreach (var c in Behaviours()) if (c.started) Call(c, "Update");
       RunInvokes();
-      RunCoroutines(false);
+      RunCoroutines();
       foreach (var c in Behaviours()) if (c.started) Call(c, "LateUpdate");
       Animation.Step();
-      RunCoroutines(true);
       EndOfFrame();
     }
 
@@ -251,10 +246,6 @@ namespace UnityEngine
     {
       invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
     }
-    internal static bool IsInvoking(MonoBehaviour owner, string method)
-    {
-      return invokes.Any(i => i.owner == owner && i.method == method);
-    }
     static void RunInvokes()
     {
       foreach (var i in invokes.ToList())
@@ -270,25 +261,16 @@ namespace UnityEngine
 
     internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
     {
-      var co = new Coroutine { owner = owner, root = routine };
+      var co = new Coroutine { owner = owner };
       co.stack.Push(routine);
       Step(co);
       if (!co.done) coroutines.Add(co);
       return co;
     }
 
-    internal static void StopCoroutines(MonoBehaviour owner, object which)
-    {
-      foreach (var co in coroutines.Where(c => c.owner == owner).ToList())
-        if (which == null || which == co.root || (which is string && co.root.GetType().Name.Contains("<" + which + ">")))
-        { co.done = true; coroutines.Remove(co); }
-    }
-
-    static bool Ready(Coroutine co, bool endOfFrame)
+    static bool Ready(Coroutine co)
     {
       object w = co.waiting;
-      if (w is WaitForEndOfFrame) return endOfFrame;
-      if (endOfFrame) return false;
       if (w == null) return true;
       if (w is float) return Time.time + 1e-4f >= (float)w;
       if (w is WWW) return ((WWW)w).isDone;
@@ -296,13 +278,13 @@ namespace UnityEngine
       return true;
     }
 
-    static void RunCoroutines(bool endOfFrame)
+    static void RunCoroutines()
     {
       foreach (var co in coroutines.ToList())
       {
         if (co.done || co.owner.destroyed) { coroutines.Remove(co); continue; }
         if (!co.owner.gameObject.activeInHierarchy) { co.done = true; coroutines.Remove(co); continue; }
-        if (!Ready(co, endOfFrame)) continue;
+        if (!Ready(co)) continue;
         Step(co);
         if (co.done) coroutines.Remove(co);
       }

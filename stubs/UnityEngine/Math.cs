@@ -8,14 +8,11 @@ namespace UnityEngine
     public float x, y;
     public Vector2(float x, float y) { this.x = x; this.y = y; }
     public static Vector2 zero { get { return new Vector2(0, 0); } }
-    public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
     public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
     public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
     public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-    public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
     public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
     public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-    public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
     public override string ToString() { return "(" + x.ToString("F1") + ", " + y.ToString("F1") + ")"; }
   }
 
@@ -27,11 +24,8 @@ namespace UnityEngine
     public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
     public static Vector3 one { get { return new Vector3(1, 1, 1); } }
     public static Vector3 up { get { return new Vector3(0, 1, 0); } }
-    public static Vector3 down { get { return new Vector3(0, -1, 0); } }
     public static Vector3 right { get { return new Vector3(1, 0, 0); } }
-    public static Vector3 left { get { return new Vector3(-1, 0, 0); } }
     public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
-    public static Vector3 back { get { return new Vector3(0, 0, -1); } }
     public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
     public float sqrMagnitude { get { return x * x + y * y + z * z; } }
     public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
@@ -116,7 +110,6 @@ namespace UnityEngine
     public static Color black { get { return new Color(0, 0, 0); } }
     public static Color white { get { return new Color(1, 1, 1); } }
     public static Color red { get { return new Color(1, 0, 0); } }
-    public static Color clear { get { return new Color(0, 0, 0, 0); } }
     public static bool operator ==(Color a, Color b) { return a.r == b.r && a.g == b.g && a.b == b.b && a.a == b.a; }
     public static bool operator !=(Color a, Color b) { return !(a == b); }
     public override bool Equals(object o) { return o is Color && this == (Color)o; }
@@ -134,9 +127,8 @@ namespace UnityEngine
   {
     public Vector3 center, size;
     public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-    public Vector3 extents { get { return size * 0.5f; } }
-    public Vector3 min { get { return center - extents; } }
-    public Vector3 max { get { return center + extents; } }
+    public Vector3 min { get { return center - size * 0.5f; } }
+    public Vector3 max { get { return center + size * 0.5f; } }
   }
 
   public static class Mathf
@@ -154,9 +146,7 @@ namespace UnityEngine
     public static int Max(int a, int b) { return Math.Max(a, b); }
     public static float Min(float a, float b) { return Math.Min(a, b); }
     public static int Min(int a, int b) { return Math.Min(a, b); }
-    public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
     public static int RoundToInt(float f) { return (int)Math.Round(f); }
-    public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
   }
 
   public static class Random

@@ -8,8 +8,7 @@ using System.Reflection;
 namespace UnityEngine
 {
   public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-  public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
-  public enum HideFlags { None }
+  public enum PrimitiveType { Plane }
 
   public class Object
   {
@@ -18,7 +17,6 @@ namespace UnityEngine
     internal bool destroyed;
     string _name = "";
     public virtual string name { get { return _name; } set { _name = value; } }
-    public HideFlags hideFlags;
 
     public int GetInstanceID() { return id; }
     public override string ToString() { return name + " (" + GetType().Name + ")"; }
@@ -36,7 +34,6 @@ namespace UnityEngine
 
     public static void Destroy(Object o) { Engine.Destroy(o, 0); }
     public static void Destroy(Object o, float t) { Engine.Destroy(o, t); }
-    public static void DestroyImmediate(Object o) { Engine.DestroyNow(o); }
     public static void DestroyObject(Object o) { Engine.Destroy(o, 0); }
     public static void DontDestroyOnLoad(Object o) { Engine.Keep(o); }
 
@@ -216,7 +213,6 @@ namespace UnityEngine
     public Transform transform { get { return go.transform; } }
     public override string name { get { return go != null ? go.name : base.name; } set { if (go != null) go.name = value; else base.name = value; } }
     public string tag { get { return go.tag; } set { go.tag = value; } }
-    public bool CompareTag(string t) { return go.tag == t; }
 
     public T GetComponent<T>() { return go.GetComponent<T>(); }
     public Component GetComponent(Type type) { return go.GetComponent(type); }
@@ -254,7 +250,6 @@ namespace UnityEngine
         if (go != null && go.activeInHierarchy && !go.asset) Engine.Call(this, value ? "OnEnable" : "OnDisable");
       }
     }
-    public bool isActiveAndEnabled { get { return _enabled && go.activeInHierarchy; } }
   }
 
   public class MonoBehaviour : Behaviour
@@ -268,17 +263,11 @@ namespace UnityEngine
       var m = Engine.Methods(GetType(), method).First();
       return StartCoroutine((IEnumerator)Engine.Invoke(this, m, m.GetParameters().Length == 0 ? null : new[] { value }));
     }
-    public void StopCoroutine(string method) { Engine.StopCoroutines(this, method); }
-    public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, routine); }
-    public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
 
     public void Invoke(string method, float time) { Engine.AddInvoke(this, method, time, -1); }
     public void InvokeRepeating(string method, float time, float repeatRate) { Engine.AddInvoke(this, method, time, repeatRate); }
     public void CancelInvoke() { Engine.CancelInvoke(this, null); }
     public void CancelInvoke(string method) { Engine.CancelInvoke(this, method); }
-    public bool IsInvoking(string method) { return Engine.IsInvoking(this, method); }
-
-    public static void print(object message) { Debug.Log(message); }
   }
 
   public class Transform : Component, IEnumerable
@@ -323,9 +312,6 @@ namespace UnityEngine
       }
       return t;
     }
-    public Transform FindChild(string n) { return Find(n); }
-    public void DetachChildren() { foreach (var c in children.ToList()) c.parent = null; }
-    public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t._parent) if (t == p) return true; return false; }
 
     /// <summary>World position: the parent's position plus the local position turned by the parent's rotation.</summary>
     public Vector3 position
@@ -350,11 +336,7 @@ namespace UnityEngine
     public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
     public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
     public Vector3 forward { get { return rotation * Vector3.forward; } }
-    public Vector3 up { get { return rotation * Vector3.up; } }
-    public Vector3 right { get { return rotation * Vector3.right; } }
 
-    public void Translate(Vector3 v) { localPosition += v; }
-    public void Translate(float x, float y, float z) { localPosition += new Vector3(x, y, z); }
     public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
     public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
     public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }

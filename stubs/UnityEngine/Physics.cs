@@ -25,8 +25,6 @@ namespace UnityEngine
     public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
   }
   public class BoxCollider : Collider { }
-  public class MeshCollider : Collider { }
-  public class SphereCollider : Collider { }
 
   public class Rigidbody : Component
   {
@@ -79,7 +77,6 @@ namespace UnityEngine
   public class Camera : Behaviour
   {
     public float orthographicSize = 5f;
-    public bool orthographic = true;
     public RenderTexture targetTexture;
     public static Camera main
     {

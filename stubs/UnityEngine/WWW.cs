@@ -82,14 +82,6 @@ namespace UnityEngine
       });
     }
 
-    /// <summary>Waits (real time) for an http request to end; files are read at once.</summary>
-    public bool Wait(int milliseconds)
-    {
-      var until = DateTime.Now.AddMilliseconds(milliseconds);
-      while (!finished && DateTime.Now < until) System.Threading.Thread.Sleep(5);
-      return finished;
-    }
-
     public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
     public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? "").Replace("%20", "+"); }
     public void Dispose() { }
@@ -101,7 +93,6 @@ namespace UnityEngine
     public Object mainAsset { get; private set; }
     internal AssetBundle(string text) { mainAsset = Prefab.Parse(text); name = mainAsset.name; }
     public Object Load(string name) { return mainAsset.name == name ? mainAsset : null; }
-    public void Unload(bool all) { }
   }
 
   /// <summary>Resources.Load reads src/Resources/NAME.prefab (prefab text) or NAME.txt.</summary>
