@@ -31,7 +31,6 @@ namespace UnityEngine
     static readonly List<Invocation> invokes = new List<Invocation>();
     static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
     static string pendingLevel;
-    public static event Action<string> LevelLoaded;
 
     class Invocation { public MonoBehaviour owner; public string method; public float at, repeat; }
 
@@ -44,7 +43,7 @@ namespace UnityEngine
     {
       foreach (var g in scene.ToList()) DestroyNow(g);
       scene.Clear(); kept.Clear(); doomed.Clear(); coroutines.Clear(); invokes.Clear();
-      builders.Clear(); pendingLevel = null; LevelLoaded = null;
+      builders.Clear(); pendingLevel = null;
       Time.Reset(); Input.Reset(); Random.InitState(1); Application.loadedLevelName = "";
       PlayerPrefs.Reload();
     }
@@ -81,7 +80,6 @@ namespace UnityEngine
         }
       }
       else Debug.Log("no scene named " + name);
-      if (LevelLoaded != null) LevelLoaded(name);
     }
 
     /// <summary>Runs one frame of 1/30 s.</summary>
@@ -203,13 +201,9 @@ namespace UnityEngine
       catch (TargetInvocationException e)
       {
         Debug.LogException(e.InnerException);
-        if (ThrowErrors) throw e.InnerException;
         return null;
       }
     }
-
-    /// <summary>When set (tests), an exception in a script stops the frame instead of being logged.</summary>
-    public static bool ThrowErrors;
 
     internal static void Call(Component c, string method)
     {
@@ -301,7 +295,6 @@ namespace UnityEngine
         {
           Debug.LogException(e);
           co.done = true;
-          if (ThrowErrors) throw;
           return;
         }
         if (!more) { co.stack.Pop(); continue; }
