@@ -48,7 +48,8 @@ namespace Play
         nub.trigger.gameObject.AddComponent<BoxCollider>();
         nub.spinner = Add<jargon.stirfried.ring.Spinner>("spinner", nub.gameObject);
         nub.avatar = Add<jargon.stirfried.ring.Avatar>("avatar", nub.gameObject);
-        nub.avatar.gameObject.SetActive(false);
+        // Ring.bind activates nubs 1 to 7 itself; the others wait until they come near.
+        nub.avatar.gameObject.SetActive(nub.id <= 7);
         nub.label = Add<jargon.stirfried.ring.Label>("label", nub.gameObject);
         nub.label.gameObject.AddComponent<TextMesh>();
       }

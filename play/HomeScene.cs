@@ -29,8 +29,10 @@ namespace Play
         Button(name, panel);
       option.restoretimeout = Dialog<Dialog>("restoretimeout", scene);
       Text("text", option.restoretimeout.DUI, "The store did not answer.");
+      Button("DialogClose", option.restoretimeout.DUI);
       option.restorefailed = Dialog<Dialog>("restorefailed", scene);
       Text("text", option.restorefailed.DUI, "No purchases could be restored.");
+      Button("DialogClose", option.restorefailed.DUI);
     }
   }
 }

@@ -72,7 +72,7 @@ namespace Play
       t.marketBack = Obj("marketBack", g);
       t.parallax = Obj("parallax", g);
       t.bagRow1 = Obj("bagRow1", g); t.bagRow2 = Obj("bagRow2", g); t.bagRow3 = Obj("bagRow3", g); t.bagRow4 = Obj("bagRow4", g);
-      t.stallHeader = scene.transform.Find("MarketStall/stallHeader");
+      t.stallHeader = Text("stallHeader", g).transform;
       t.basicMerchantObj = Merchants(g, "basic"); t.basicMerchantSprites = Names("basic_merchant_", 6);
       t.asianMerchantObj = Merchants(g, "asian"); t.asianMerchantSprites = Names("asian_merchant_", 6);
       t.thaiMerchantObj = t.indianMerchantObj = t.egyptMerchantObj = t.premiumMerchantObj = new GameObject[0];

@@ -7,7 +7,7 @@ using static Play.Build;
 
 namespace Play
 {
-  /// <summary>The pantry: the owned ingredients, three prep slots and a dish slot, the recipe and inventory dialogs.</summary>
+  /// <summary>The pantry: the owned ingredients, four prep slots and a dish slot, the recipe and inventory dialogs.</summary>
   static class PantryScene
   {
     public static void Build()
@@ -18,8 +18,8 @@ namespace Play
       pantry.grid = GridBuilder.Build("grid", scene, 6);
       var preparation = Obj("preparation", scene);
       pantry.preparation = preparation.transform;
-      pantry.prepslots = new PrepSlot[3];
-      for (int i = 0; i < 3; i++) pantry.prepslots[i] = Slot("PrepSlot" + (i + 1), preparation, new Vector3(-3 + 3 * i, 2, 0));
+      pantry.prepslots = new PrepSlot[4];
+      for (int i = 0; i < 4; i++) pantry.prepslots[i] = Slot("PrepSlot" + (i + 1), preparation, new Vector3(-5 + 2.5f * i, 2, 0));
       pantry.dishslot = Slot("dishslot", preparation, new Vector3(5, 2, 0));
       foreach (var name in new[] { "PrevIngredient", "NextIngredient", "PantryRecipe", "PantryNext", "PantryPrev" }) Button(name, scene);
 

@@ -45,7 +45,9 @@ namespace Play
           case "wait": Engine.Run(F(words, 1)); break;
           case "load": if (Engine.HasScene(Arg(words, 1))) { Application.LoadLevel(words[1]); Engine.Frame(); } else Say("no scene named " + words[1]); break;
           case "show": Show(); break;
-          case "quit": quit = true; break;
+          case "pause": Pause(true); break;
+          case "resume": Pause(false); break;
+          case "quit": Quit(); break;
           default: Say("unknown command " + words[0]); break;
         }
       }
@@ -194,6 +196,22 @@ namespace Play
       Engine.Run(0.2f);
     }
 
+    /// <summary>The device leaving (true) or coming back to (false) the app.</summary>
+    void Pause(bool pause)
+    {
+      foreach (var root in Engine.Roots()) root.BroadcastMessage("OnApplicationPause", pause, SendMessageOptions.DontRequireReceiver);
+      Engine.Frame();
+    }
+
+    /// <summary>Leaving the app: it pauses first and PlayerPrefs are written.</summary>
+    public void Quit()
+    {
+      if (quit) return;
+      quit = true;
+      Pause(true);
+      PlayerPrefs.Save();
+    }
+
     void Send(string name, string method, string arg)
     {
       var g = Find(name);
@@ -217,6 +235,12 @@ namespace Play
       if (text != null && text.color == Color.red) line += " (red)";
       var bar = g.GetComponent<jargon.stirfried.application.ProgressBar>();
       if (bar != null) line += " " + Mathf.RoundToInt((bar.horizontal ? bar.fullbar.transform.localScale.x : bar.fullbar.transform.localScale.y) * 100) + "%";
+      var audio = g.GetComponent<AudioSource>();
+      if (audio != null)
+        line += " [" + (audio.clip != null ? audio.clip.name : "no clip") + (audio.isPlaying ? " playing" : " stopped")
+          + (audio.lastOneShot != null ? ", last played " + audio.lastOneShot.name : "") + "]";
+      // Where a body stands, so its slide can be seen.
+      if (g.GetComponent<Rigidbody>() != null) line += " at " + g.transform.position;
       // Where to touch it: the screen point of an object with a collider.
       if (g.GetComponent<Collider>() != null && Camera.main != null && g.GetComponent<Command>() == null)
       {

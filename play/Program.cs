@@ -12,6 +12,7 @@ namespace Play
       player.Start();
       string line;
       while (!player.quit && (line = Console.ReadLine()) != null) player.Execute(line);
+      player.Quit();
     }
   }
 }

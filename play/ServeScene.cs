@@ -23,6 +23,8 @@ namespace Play
       serve.scroll = Obj("scroll", scene).transform;
       serve.scrollanim = Add<Animator>("scrollanim", serve.scroll.gameObject);
       serve.scrollanim.state = "Roll_Unroll.ScrollIdle";
+      serve.scrollanim.leadsTo["Unroll=True"] = "Roll_Unroll.ScrollUnrolledIdle";
+      serve.scrollanim.leadsTo["Unroll=False"] = "Roll_Unroll.ScrollIdle";
       serve.scorewindow = Add<ScoreWindow>("scorewindow", serve.scroll.gameObject);
       var sw = serve.scorewindow;
       sw.avgCookScore = Text("avgCookScore", sw.gameObject);

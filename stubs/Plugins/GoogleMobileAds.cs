@@ -1,6 +1,5 @@
 // Stand-in for the Google Mobile Ads SDK: an interstitial request answers AdFailedToLoad (no fill).
 using System;
-using System.Collections.Generic;
 
 namespace GoogleMobileAds.Api
 {
@@ -9,23 +8,16 @@ namespace GoogleMobileAds.Api
     public string Message;
   }
 
-  public class AdSize
-  {
-    public int Width, Height;
-    public AdSize(int width, int height) { Width = width; Height = height; }
-  }
+  public class AdSize { }
 
   public class AdRequest
   {
-    public readonly List<string> TestDevices = new List<string>();
-    public readonly Dictionary<string, string> Extras = new Dictionary<string, string>();
-
     public class Builder
     {
       readonly AdRequest request = new AdRequest();
-      public Builder AddTestDevice(string id) { request.TestDevices.Add(id); return this; }
+      public Builder AddTestDevice(string id) { return this; }
       public Builder TagForChildDirectedTreatment(bool tag) { return this; }
-      public Builder AddExtra(string key, string value) { request.Extras[key] = value; return this; }
+      public Builder AddExtra(string key, string value) { return this; }
       public AdRequest Build() { return request; }
     }
   }

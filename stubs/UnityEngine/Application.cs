@@ -37,7 +37,7 @@ namespace UnityEngine
       get
       {
         if (persistent == null)
-          persistent = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "stirfried");
+          persistent = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "stirfried");
         Directory.CreateDirectory(persistent);
         return persistent;
       }
@@ -161,7 +161,6 @@ namespace UnityEngine
 
   public struct Touch
   {
-    public int fingerId;
     public Vector2 position;
     public Vector2 deltaPosition;
     public TouchPhase phase;

@@ -149,18 +149,26 @@ namespace UnityEngine
   {
     internal string state;
     public int nameHash { get { return Animator.StringToHash(state); } }
-    public bool IsName(string name) { return state == name || (state != null && state.EndsWith("." + name)); }
   }
 
-  /// <summary>Keeps its parameters and the current state name that the scene builder sets.</summary>
+  /// <summary>
+  /// Keeps its parameters and the current state name that the scene builder sets; the builder also
+  /// says which state a bool value leads to ("Unroll=True"), as an animator controller would.
+  /// </summary>
   public class Animator : Behaviour
   {
     public readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+    public readonly Dictionary<string, string> leadsTo = new Dictionary<string, string>();
     public string state = "";
     public static int StringToHash(string name) { return name == null ? 0 : name.GetHashCode(); }
     public void StopPlayback() { }
     public void SetTrigger(string name) { parameters[name] = true; }
-    public void SetBool(string name, bool value) { parameters[name] = value; }
+    public void SetBool(string name, bool value)
+    {
+      parameters[name] = value;
+      string next;
+      if (leadsTo.TryGetValue(name + "=" + value, out next)) state = next;
+    }
     public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo { state = state }; }
   }
 

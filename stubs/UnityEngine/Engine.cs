@@ -32,7 +32,7 @@ namespace UnityEngine
     static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
     static string pendingLevel;
 
-    class Invocation { public MonoBehaviour owner; public string method; public float at, repeat; }
+    class Invocation { public MonoBehaviour owner; public string method; public float at; }
 
     /// <summary>Registers the builder that makes the scene of this name.</summary>
     public static void RegisterScene(string name, Action builder) { builders[name] = builder; }
@@ -232,13 +232,9 @@ namespace UnityEngine
 
     // ---- Invoke ------------------------------------------------------------------------------
 
-    internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeat)
+    internal static void AddInvoke(MonoBehaviour owner, string method, float delay)
     {
-      invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + delay, repeat = repeat });
-    }
-    internal static void CancelInvoke(MonoBehaviour owner, string method)
-    {
-      invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
+      invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + delay });
     }
     static void RunInvokes()
     {
@@ -246,8 +242,8 @@ namespace UnityEngine
       {
         if (!invokes.Contains(i) || i.at > Time.time + 1e-4f) continue;
         if (i.owner.destroyed) { invokes.Remove(i); continue; }
-        if (i.repeat > 0) i.at += i.repeat; else invokes.Remove(i);
-        if (i.owner.gameObject.activeInHierarchy || i.repeat <= 0) Call(i.owner, i.method);
+        invokes.Remove(i);
+        Call(i.owner, i.method);
       }
     }
 

@@ -151,7 +151,7 @@ namespace UnityEngine
 
   public static class Random
   {
-    static System.Random rng = new System.Random(1);
+    static System.Random rng = new System.Random();
     /// <summary>The host may fix the sequence.</summary>
     public static void InitState(int seed) { rng = new System.Random(seed); }
     public static float value { get { return (float)rng.NextDouble(); } }

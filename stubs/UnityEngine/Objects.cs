@@ -264,10 +264,7 @@ namespace UnityEngine
       return StartCoroutine((IEnumerator)Engine.Invoke(this, m, m.GetParameters().Length == 0 ? null : new[] { value }));
     }
 
-    public void Invoke(string method, float time) { Engine.AddInvoke(this, method, time, -1); }
-    public void InvokeRepeating(string method, float time, float repeatRate) { Engine.AddInvoke(this, method, time, repeatRate); }
-    public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-    public void CancelInvoke(string method) { Engine.CancelInvoke(this, method); }
+    public void Invoke(string method, float time) { Engine.AddInvoke(this, method, time); }
   }
 
   public class Transform : Component, IEnumerable

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.dll): box colliders, rays from an orthographic
-// camera, and trigger/collision messages between overlapping boxes. No gravity or forces.
+// camera, trigger/collision messages between overlapping boxes, and bodies moved by their forces
+// and velocity. No gravity.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -13,7 +13,7 @@ namespace Game.Tests
     {
       Do("load Ring", "wait 1");
       Assert.Contains("ring focused Broccoli", log);
-      Assert.NotNull(Find("ring/nub1/avatar").transform.GetChild(0));
+      Assert.Equal("avatar_ing_broccoli(Clone)", Find("ring/nub1/avatar").transform.GetChild(0).name);
       log.Clear();
       // Fifteen steps of 3 degrees bring the next nub of eight in front.
       for (int i = 0; i < 15; i++) Do("key RightArrow");

@@ -80,13 +80,13 @@ namespace Game.Tests
     public void FullSlotsAndTheSameIngredientTwiceAreRefused()
     {
       var broccoli = Own("ing.broccoli", 2);
-      foreach (var id in new[] { "ing.chicken", "ing.ginger", "ing.rice" }) Own(id, 1);
+      foreach (var id in new[] { "ing.chicken", "ing.beef", "ing.ginger", "ing.rice" }) Own(id, 1);
       Enter();
       Do("press nub1/avatar", "wait 0.5", "press nub1/avatar", "wait 0.5");
       Assert.Equal(1, broccoli.quant);
       Assert.Contains(LastEffect(), SoundEffects.instance.resultBadclips);
-      Do("press nub2/avatar", "press nub3/avatar", "wait 0.5", "press nub4/avatar", "wait 0.5");
-      Assert.Equal(3, Model.instance.preppedBundles.Count);
+      Do("press nub2/avatar", "press nub3/avatar", "press nub4/avatar", "wait 0.5", "press nub5/avatar", "wait 0.5");
+      Assert.Equal(4, Model.instance.preppedBundles.Count);
       Assert.Equal(1, Model.instance.pantry.First(s => s.productid == "ing.rice").quant);
       Assert.Contains(LastEffect(), SoundEffects.instance.resultBadclips);
     }

@@ -48,6 +48,10 @@ namespace Game.Tests
       Assert.Equal(Model.instance.score.FlavorScore(), Text("flavorScore"));
       Assert.StartsWith("Chef Lin's Notes:\n", Text("ratingsScore"));
       Assert.True(Text("ratingsScore").Length > "Chef Lin's Notes:\n".Length);
+      Do("press ScoreScroll");
+      Assert.False(Shown("scorewindow"));
+      Do("press ScoreScroll", "wait 4");
+      Assert.True(Shown("scorewindow"));
       Do("press FlavorScore");
       Assert.Equal("Flavor NOTES:", Text("scoreDetailPanel/ratingsDetailHeader"));
       Assert.Contains("Suggestions for improvement:", Text("scoreDetailPanel/ratingsDetail"));
@@ -98,6 +102,17 @@ namespace Game.Tests
       Assert.Equal("Home", Application.loadedLevelName);
       Do("press ProChef", "wait 0.5", "press RecipeTab10", "wait 0.5");
       Assert.Equal("Green Dream", Text("title"));
+    }
+
+    [Fact]
+    public void LeavingTheAppEndsTheSessionAndKeepsTheSavedRecipe()
+    {
+      Round(false);
+      Do("press ServeName", "type Green Dream", "press ServeNext", "press ServeSaveRecipe", "quit");
+      Assert.Contains(log, l => l.Contains("ea=SessionEnd"));
+      var loaded = new Model();
+      loaded.load();
+      Assert.Equal("Green Dream", Assert.Single(loaded.player.customrecipes).title);
     }
 
     [Fact]
