@@ -160,7 +160,7 @@ namespace Play
         r.cookChart.meters[i] = m;
       }
       r.RecipeName = Text("RecipeName", r.window);
-      foreach (var name in new[] { "ReviewFlavor", "ReviewCookScore", "ServeName", "ServePost", "ServeReviewMinimize" })
+      foreach (var name in new[] { "ReviewFlavor", "ReviewCookScore", "ServeName", "ServePost", "ServeShare", "ServeReviewMinimize" })
         Button(name, r.window);
       r.restoreBtn = Button("ServeReviewRestore", g);
       r.capturer = Add<CameraCapture>("capturer", g);
@@ -169,8 +169,19 @@ namespace Play
       r.spinner = Panel("spinner", g);
       r.achievementView = Detail("reviewDetail", g);
       var friends = Dialog<FBFriendDialog>("frienddialog", g);
-      friends.entries = new FBFriendDialogEntry[0];
-      friends.nofriends = Obj("nofriends", friends.DUI);
+      friends.entries = new FBFriendDialogEntry[3];
+      for (int i = 0; i < friends.entries.Length; i++)
+      {
+        var entry = Add<FBFriendDialogEntry>("friend" + (i + 1), friends.DUI);
+        entry.transform.localPosition = new Vector3(-3 + 3 * i, 0, 0);
+        entry.gameObject.AddComponent<BoxCollider>();
+        entry.friendavatar = Obj("friendavatar", entry.gameObject);
+        entry.friendavatar.AddComponent<MeshRenderer>();
+        entry.friendname = Text("friendname", entry.gameObject);
+        friends.entries[i] = entry;
+      }
+      friends.nofriends = Text("nofriends", friends.DUI, "No friends to share with yet.").gameObject;
+      Button("DialogClose", friends.DUI);
       r.frienddialog = friends;
       g.SetActive(false);
       return r;

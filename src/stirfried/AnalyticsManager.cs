@@ -126,7 +126,10 @@ namespace jargon.stirfried {
 			ga.LogEvent("Complete", recipename, level.ToString(), (int) (agscore*100)); 
 		}
 		private void _purchase(string id, float price) {
-			
+			if (!useanalytics) {
+				return;
+			}
+			ga.LogTransaction(id, price);
 		}
 		
 	}

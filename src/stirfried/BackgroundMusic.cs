@@ -62,6 +62,7 @@ namespace jargon.stirfried {
 			if(clip == null)
 			{
 				audio.Stop();
+				pending = null;
 				return;
 			}
 			

@@ -14,6 +14,7 @@ namespace jargon.stirfried
 		{
 			Singleton<AnalyticsManager>.instance.ScreenView("Home");
 			Model.instance.currentScene = Model.Scenes.Home;
+			Singleton<SKUManager>.instance.fetchSKUs();
 		}
 
 		public void ProChef()
@@ -25,6 +26,7 @@ namespace jargon.stirfried
 		public void HomeCooking()
 		{
 			Model.instance.playMode = Model.PlayMode.HomeCooking;
+			Model.instance.recipe = null;
 			load("Market", Model.Scenes.Market);
 		}
 

@@ -57,11 +57,10 @@ namespace Game.Tests
       var effects = SoundEffects.instance.GetComponent<AudioSource>();
       Assert.Contains(effects.lastOneShot, SoundEffects.instance.choppingclips);
 
-      Model.instance.musicOn = false;
-      SoundManager.instance.setMusic(false);
+      // Music turned off while the next scene's music fades in stays off, there and after.
+      Do("press AwardsBack", "press Options", "press MusicToggle", "wait 1");
       Assert.False(music.isPlaying);
-      Do("press AwardsBack");
-      Engine.Run(1f);
+      Do("press OptionDialogClose", "press Awards", "wait 1");
       Assert.False(music.isPlaying);
     }
 

@@ -43,6 +43,7 @@ namespace Game.Tests
 
       Do("press nub1/avatar", "wait 0.5");
       Assert.Equal(1, broccoli.quant);
+      Assert.Equal("Broccoli", Text("nub1/label"));
       Assert.Equal(3, Portions("PrepSlot1"));
       Assert.Contains(LastEffect(), SoundEffects.instance.choppingclips);
       Do("press nub3/avatar", "wait 0.5");

@@ -140,6 +140,10 @@ namespace Game.Tests
       Do("press ServePost", "wait 2");
       Assert.False(Shown("reviewwindow/spinner"));
       Assert.Equal("Post Failed!", Text("reviewDetailPanel/ratingsDetailHeader"));
+      Do("press ServeShare");
+      Assert.True(Shown("frienddialogPanel/nofriends"));
+      Assert.False(Shown("reviewwindow/spinner"));
+      Do("press DialogClose");
       Do("press ServeName", "type Green Dream", "press ServeNext", "press ServeSaveRecipe", "press AwardShare");
       Assert.False(Shown("achievementViewPanel/spinner"));
       Assert.False(Shown("AwardShare"));

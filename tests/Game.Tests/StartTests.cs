@@ -15,7 +15,7 @@ namespace Game.Tests
     {
       Assert.Equal("Home", Application.loadedLevelName);
       Assert.True(Singleton<SKUManager>.instance.hasFetched());
-      Assert.Equal(18, Singleton<SKUManager>.instance.allSKUs().Count);
+      Assert.Equal(19, Singleton<SKUManager>.instance.allSKUs().Count);
       Assert.NotNull(Find("Landing"));
       Assert.True(IAPManagerReady());
       // The dispatcher is registered: a button reaches the Home controller.
@@ -89,6 +89,9 @@ namespace Game.Tests
       Assert.Equal("NetworkError", Application.loadedLevelName);
       Do("press ErrorHome");
       Assert.Equal("Home", Application.loadedLevelName);
+      // With the replies back, Home fetches the catalogue again.
+      Do("wait 0.5", "press ProChef", "wait 0.5");
+      Assert.Equal("Kung Pao Chicken", Text("title"));
     }
   }
 }

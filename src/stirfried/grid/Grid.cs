@@ -69,7 +69,7 @@ namespace jargon.stirfried.grid {
 			}
 		}
 
-		/// <summary>Shows the cell of this SKU again, or empty once none is left.</summary>
+		/// <summary>Shows the cell of this SKU again with its count, or empty once none is left.</summary>
 		public void updateSKU(SKU sku) {
 			for (int i = 0; i < units.Length; i++) {
 				if (units[i] != null && units[i].getID().Equals(sku.getID())) {
@@ -78,6 +78,8 @@ namespace jargon.stirfried.grid {
 						show(i, null, null);
 					} else if (nubs[i].getBinding() == null) {
 						load(i);
+					} else {
+						nubs[i].setLabel(sku.getLabel());
 					}
 				}
 			}

@@ -39,6 +39,7 @@ namespace jargon.stirfried.application.serveviews
 		private string[] ingredients = new string[]{};
 	
 		private bool pendingpost = false;
+		private bool pendingshare = false;
 		#endregion
 
 		#region unity life cycle 
@@ -156,7 +157,29 @@ namespace jargon.stirfried.application.serveviews
 			}
 		}
 		
+		/// <summary>
+		/// Shares the dish with one friend chosen in the friend dialog. As with a post, a login
+		/// comes first when needed.
+		/// </summary>
 		public void _ServeShare(){
+			FBShare share = new FBShare();
+			share.shareheader = "Look what I made in Stir-Fried!";
+			if(recipename.Length > 0){
+				share.sharecaption = "I call this creation " + recipename + ".";
+			}
+			share.sharelink = "http://game-site.example";
+			frienddialog.share = share;
+			frienddialog.listener = this;
+			frienddialog.category = FBManager.FriendCategory.All;
+
+			if(FBManager.instance.IsLoggedIn()){
+				frienddialog.DialogOpen();
+			}
+			else{
+				pendingshare = true;
+				spinner.SetActive(true);
+				FBManager.instance.Login(this);
+			}
 		}
 
 		public void ServeSaveRecipe(){
@@ -201,9 +224,19 @@ namespace jargon.stirfried.application.serveviews
 			else{
 				spinner.SetActive(false);
 			}
+			if(pendingshare){
+				pendingshare = false;
+				frienddialog.DialogOpen();
+			}
 		}
 
+		/// <summary>
+		/// The friends a login brings arrive after it completes; an open friend dialog shows them.
+		/// </summary>
 		private void _FBFriendsComplete(){
+			if(frienddialog.DUI.activeSelf){
+				frienddialog.DialogOpen();
+			}
 		}
 		
 		/// <summary>
