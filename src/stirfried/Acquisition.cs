@@ -48,9 +48,8 @@ namespace jargon.stirfried {
 		private void setText(Transform line, string text) {
 			TextMesh label = line.GetComponent<TextMesh>();
 			if (label != null) {
-				// Turns the literal characters backslash-backslash-n in the text into real line
-				// breaks.
-				string t = text.Replace ("\\\\n", "\n");
+				// Turns the literal characters backslash-n in the text into real line breaks.
+				string t = text.Replace ("\\n", "\n");
 				TextMeshFormatter.format(label, t ,4);
 			}
 		}

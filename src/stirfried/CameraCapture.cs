@@ -15,8 +15,8 @@ namespace jargon.stirfried
 	{
 	  try 
 	    {
-	  	// Every call allocates a new render texture and Texture2D; bytes keeps only the latest
-	  	// JPEG, and stays null if this throws.
+	  	// Every call uses a new render texture and Texture2D, destroyed once read; bytes keeps
+	  	// only the latest JPEG, and stays null if this throws.
 	  	RenderTexture rt = new RenderTexture(resWidth, resHeight, 24);
 	    captureCamera.targetTexture = rt;
 	    Texture2D screenShot = new Texture2D(resWidth, resHeight, TextureFormat.RGB24, false);
@@ -29,6 +29,7 @@ namespace jargon.stirfried
 	    RenderTexture.active = null;
 	    Destroy(rt);
 		bytes = screenShot.EncodeToJPG();
+		Destroy(screenShot);
 	    }
 	    catch (System.Exception e)
 	    {

@@ -132,9 +132,8 @@ public class Cook : MonoBehaviour, Grid.Listener
     private void _Update()
     {
 
-        // GetKey is true on every frame the key is held, so this reopens the dialog repeatedly.
-        // Update still runs while timeScale is 0.
-        if (Input.GetKey(KeyCode.Escape))
+        // Once per press of the key; Update still runs while timeScale is 0.
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
             this._Prev();
             return;
@@ -489,6 +488,7 @@ public class Cook : MonoBehaviour, Grid.Listener
                     break;
                 }
             }
+            if (found) break;
         }
         // With no wok SKU, the basic wok is used and the flag is cleared at once. Otherwise onWok
         // clears it.
@@ -563,13 +563,19 @@ public class Cook : MonoBehaviour, Grid.Listener
             cook.onWok(o);
         }
         /// <summary>
-        /// Offline, a failure leaves the basic wok hidden and waitingforwok set.
+        /// Offline, a failure falls back to the basic wok.
         /// </summary>
         public void onFailed (Inventory _inventory)
         {
             if(!Singleton<Configuration>.instance.offline)
             {
                 Application.LoadLevel("NetworkError");
+            }
+            else
+            {
+                cook.waitingforwok = false;
+                cook.basicWok.SetActive(true);
+                cook.basicWok.GetComponent<WOK>().utensil = cook.currentUtensil;
             }
         }
     }

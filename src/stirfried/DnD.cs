@@ -139,7 +139,9 @@ public class DnD
     
     private void _drop()
     {
-        // Nothing is dropped unless the hold completed and a clone was made.
+        // Nothing is dropped unless the hold completed and a clone was made; a hold still
+        // pending ends here.
+        this.pending = null;
         if (this.source == null) return;
         try
         {

@@ -176,8 +176,7 @@ namespace jargon.stirfried {
 				data.wokeffects = this.wokeffects;
 				data.player = this.player;
 				data.firstplay = this.firstplay;
-				binaryformatter.Serialize(file, data);
-				file.Close();
+				try { binaryformatter.Serialize(file, data); } finally { file.Close(); }
 
 			} catch (System.Exception e) {
 				Debug.Log(e);
@@ -199,8 +198,8 @@ namespace jargon.stirfried {
 				if (File.Exists(Model.PATHDAT)) {
 					BinaryFormatter binaryformatter = new BinaryFormatter();
 					FileStream file = File.Open(Model.PATHDAT, FileMode.Open);
-					StirFriedData data = ((StirFriedData)binaryformatter.Deserialize(file));
-					file.Close();
+					StirFriedData data;
+					try { data = ((StirFriedData)binaryformatter.Deserialize(file)); } finally { file.Close(); }
 					if (this.persistentVersion.Equals(data.version)) {
 						List<SKU> _pantry = data.pantry;
 						if (_pantry != null) {

@@ -210,7 +210,7 @@ namespace jargon.stirfried
         bool found = false;
         foreach (PassedRecipe p in completedRecipes)
         {
-          if (pr.title.Equals(p.title))
+          if (pr.productid.Equals(p.productid))
           {
             found = true;
             if (aggregatescore > p.aggregatescore)

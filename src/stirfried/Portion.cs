@@ -15,7 +15,7 @@ namespace jargon.stirfried
       Debug.Log("Portion._Reset");
 
       transform.localPosition = Vector3.zero;
-      transform.localRotation = new Quaternion(0, 0, 0, 0);
+      transform.localRotation = Quaternion.identity;
 
       rigidbody.mass = 2.5f;
       rigidbody.drag = 1f;

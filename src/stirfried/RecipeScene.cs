@@ -269,9 +269,8 @@ namespace jargon.stirfried
 
 			string avatarurl = null;
 
-			// Turns a literal backslash-backslash-n sequence in the stored title into a real line
-			// break.
-			title.text = recipedata.title.Replace("\\\\n","\n");
+			// Turns a literal backslash-n sequence in the stored title into a real line break.
+			title.text = recipedata.title.Replace("\\n","\n");
 			ShowIngredients(recipedata.ingredients);
 			ShowProfile(recipedata.tasteProfile);
 			
@@ -418,7 +417,8 @@ namespace jargon.stirfried
 
 			if (level == 10)
 			{
-				getCustomRecipe();
+				spinner.SetActive(false);
+				resetCustomLevel();
 			}
 			else
 			{
@@ -485,13 +485,13 @@ namespace jargon.stirfried
 		private void ShowProfile( Ingredient.Taste[] tastes)
 		{
 			string text = string.Empty;
+			int i = 0;
 
 			foreach ( Ingredient.Taste t in tastes)
 			{
 				text += t;
-				// Compares against the last value, so an earlier taste equal to the last one also
-				// gets no comma.
-				if (tastes[tastes.Length-1] != t )
+				// Every taste but the last is followed by a comma.
+				if (++i < tastes.Length)
 				{
 					text += ", ";
 				}
@@ -545,6 +545,8 @@ namespace jargon.stirfried
 
 		private void clearPage()
 		{
+			// A cleared page holds no recipe to accept.
+			recipedata = null;
 			completedLabel.SetActive(false);
 			deletebtn.SetActive(false);
 			// Destroy on a null reference does nothing, so this also works before the first load.

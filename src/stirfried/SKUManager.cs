@@ -57,15 +57,15 @@ namespace jargon.stirfried
   	    foreach( SKU sku in allSkus ) {
   	      if( "recipe".Equals( sku.type ) ) {
             // Only the first entry containing "level" counts. It must have exactly one '.', and
-            // the part after the dot is the level; "level.3" matches level 3. A bad number stops
-            // the whole scan, which then returns only the matches found so far.
+            // the part after the dot is the level; "level.3" matches level 3. A bad number
+            // matches no level.
             string[] metaentries = sku.meta.Split( new char[]{ ',' } );
             foreach( string entry in metaentries ) {
               if( !entry.Contains( "level" ) ) { continue; }
               string[] tokens = entry.Split( new char[]{ '.' } );
               if( tokens.Length == 2 ) {
-                int entrylevel = Int32.Parse( tokens[1] );
-                if( entrylevel == level ) {
+                int entrylevel;
+                if( Int32.TryParse( tokens[1], out entrylevel ) && entrylevel == level ) {
                   recipes.Add( sku );
                 }
               }

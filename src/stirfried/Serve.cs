@@ -135,9 +135,8 @@ namespace jargon.stirfried
       {
         _ScoreScroll();
       }
-      // GetKey is true every frame while Escape is held, so _Next can run several times in a row
-      // and step through its dialogs.
-      if(Input.GetKey(KeyCode.Escape))
+      // Each press of Escape steps once, as a tap on Next does.
+      if(Input.GetKeyDown(KeyCode.Escape))
       {
         _Next();
       }

@@ -56,10 +56,10 @@ namespace jargon.stirfried {
 					data.pantry.Add(_sku);
 				}
 
-				// A player element is always written. When model.player is null, it holds only
-				// default values.
-				data.player = new ModelData.Player();
+				// A player element is written only when there is a player; without one, load keeps
+				// the model's own player.
 				if (model.player != null) {
+					data.player = new ModelData.Player();
 					data.player.classname = Util.classname(model.player.GetType());
 					data.player.level = model.player.Level();
 					data.player.leveldifficulty = model.player.LevelDifficulty();

@@ -182,14 +182,18 @@ namespace UnityEngine
     public static readonly HashSet<int> mouseButtons = new HashSet<int>();
     public static readonly HashSet<int> mouseButtonsDown = new HashSet<int>();
     public static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+    static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
     public static int touchCount { get { return touches.Count; } }
     public static Touch GetTouch(int i) { return touches[i]; }
     public static bool GetMouseButton(int b) { return mouseButtons.Contains(b); }
     public static bool GetMouseButtonDown(int b) { return mouseButtonsDown.Contains(b); }
     public static bool GetKey(KeyCode k) { return keys.Contains(k); }
+    /// <summary>Only on the first frame a key is held.</summary>
+    public static bool GetKeyDown(KeyCode k) { return keys.Contains(k) && !held.Contains(k); }
+    internal static void EndFrame() { held.Clear(); held.UnionWith(keys); }
     internal static void Reset()
     {
-      mousePosition = acceleration = Vector3.zero; touches.Clear(); mouseButtons.Clear(); mouseButtonsDown.Clear(); keys.Clear();
+      mousePosition = acceleration = Vector3.zero; touches.Clear(); mouseButtons.Clear(); mouseButtonsDown.Clear(); keys.Clear(); held.Clear();
       TouchScreenKeyboard.pending = null;
     }
   }

@@ -97,6 +97,7 @@ namespace UnityEngine
       RunCoroutines();
       foreach (var c in Behaviours()) if (c.started) Call(c, "LateUpdate");
       Animation.Step();
+      Input.EndFrame();
       EndOfFrame();
     }
 

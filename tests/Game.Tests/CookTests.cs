@@ -62,7 +62,10 @@ namespace Game.Tests
     [Fact]
     public void AHomeCookingRoundEndsInServeWithItsPractice()
     {
+      // A wok whose bundle cannot be loaded leaves the basic wok in its place.
+      Model.instance.pantry.First(s => s.productid == "utensil.wok").item = "utensil_nowok";
       Enter(false);
+      Assert.True(Shown("basicWok"));
       Do("press nub1/avatar", "wait 5", "press ForceFlip", "wait 2", "press Stock_plate");
       Assert.Equal("Serve", Application.loadedLevelName);
       Assert.Contains("Broccoli", Model.instance.scorepractice.getIngredients());
@@ -117,8 +120,8 @@ namespace Game.Tests
       Do("press nub2/avatar", "wait 65", "press ForceFlip", "wait 2", "press Stock_plate");
       Assert.Equal("Ad", Application.loadedLevelName);
       var judge = new GameObject("judge").AddComponent<Judge>();
-      judge.burnPenalty = new[] { "The {$burned_ingredient} was burnt." };
-      Assert.Contains("The Chicken was burnt.", Evaluator.instance.getVerdict(judge));
+      judge.burnPenalty = new[] { "The {$burned_ingredient} was burnt.\\nWatch the heat." };
+      Assert.Contains("The Chicken was burnt.\nWatch the heat.", Evaluator.instance.getVerdict(judge));
     }
 
     [Fact]

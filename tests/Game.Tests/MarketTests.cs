@@ -112,13 +112,13 @@ namespace Game.Tests
     }
 
     [Fact]
-    public void AMarketWithNoSceneryStaysDark()
+    public void AMarketWithNoSceneryLiftsTheBlackout()
     {
       Model.instance.player.setLevel(6);
       Enter();
       Do("press MarketMapSpotBangkok", "wait 5");
       Assert.Equal(Market.Markets.Bangkok, Model.instance.currentMarket);
-      Assert.True(Shown("blackout"));
+      Assert.False(Shown("blackout"));
     }
   }
 }

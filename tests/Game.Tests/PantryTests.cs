@@ -97,7 +97,10 @@ namespace Game.Tests
     {
       var rice = Own("ing.rice", 0);
       foreach (var id in new[] { "ing.broccoli", "ing.pepper", "ing.chicken", "ing.beef", "ing.ginger", "ing.soysauce" }) Own(id, 1);
-      Enter();
+      Do("press HomeCooking", "wait 0.5");
+      Model.instance.recipe = new RecipeData(new Ingredient.Taste[0], new string[0], "Fried\\nRice");
+      Do("press MarketNext", "wait 0.5");
+      Assert.Equal("Fried\nRice", Scene<jargon.stirfried.application.PantryInventory>().title.text);
       Assert.Null(Find("nub1").GetComponent<jargon.stirfried.grid.Nub>().getBinding());
       Do("press nub1/avatar", "wait 0.5");
       Assert.Empty(Model.instance.preppedBundles);

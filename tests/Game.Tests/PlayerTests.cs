@@ -63,6 +63,8 @@ namespace Game.Tests
       player.addAchievement(new CustomRecipeAchievement());
       Assert.Single(player.GetCompletedAchievements());
       Assert.DoesNotContain(custom, Levels.instance.GetAvailableAchievements(player));
+      player.addAchievement(new LevelTwoRecipeAchievement());
+      Assert.DoesNotContain(new ExcellentOverallAchievement(), player.GetCompletedAchievements());
     }
   }
 }

@@ -91,6 +91,12 @@ namespace Game.Tests
       Assert.True(File.Exists(Application.persistentDataPath + first.avatar));
       Assert.Equal("My Rice", Text("title"));
       Assert.Equal("Page 1 of 1", Text("pageNumber"));
+      // The book opens again at the custom level, with no spinner; once the last is deleted there is nothing to accept.
+      Do("press RecipePrev", "press ProChef", "wait 0.5");
+      Assert.False(Shown("spinner"));
+      Assert.True(Shown("RecipeDelete"));
+      Do("press RecipeDelete", "press RecipeDeleteConfirm", "wait 0.5", "press RecipeAccept");
+      Assert.Equal("Recipe", Application.loadedLevelName);
     }
 
     [Fact]
@@ -100,6 +106,8 @@ namespace Game.Tests
       Assert.StartsWith("Create your own recipes", Text("customtext"));
       Assert.False(Shown("RecipeDelete"));
       Assert.Equal("", Text("title"));
+      Do("press RecipePrev", "press ProChef", "wait 0.5");
+      Assert.StartsWith("Create your own recipes", Text("customtext"));
     }
   }
 }

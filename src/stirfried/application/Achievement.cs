@@ -185,8 +185,6 @@ namespace jargon.stirfried.application {
     }
 
     public override bool qualify(Player player) {
-      // Uses the same id as LevelTwoRecipeAchievement, so the two compare equal and completing
-      // either counts as both.
       return player.GetCompletedAchievements().Contains((Achievement)new GoodOverallAchievement()) 
         && player.Level() > 1;
     }
@@ -342,8 +340,7 @@ namespace jargon.stirfried.application {
   [Serializable()]
   public class LevelTwoRecipeAchievement : Achievement {
     public LevelTwoRecipeAchievement() {
-      // Same id as ExcellentOverallAchievement, so Equals treats the two as one achievement.
-      id = 2001;
+      id = 1004;
       title = "Pass 6 Level 2 Recipes";
       description = "You have passed 6 Level 2 Recipes!";
     }

@@ -468,7 +468,7 @@ namespace jargon.stirfried.application
 						limit--;
 					}
 				}
-				if (nFactors.Count > 0) {
+				if (limit > 0 && nFactors.Count > 0) {
 					string pick = picker(nFactors, judge);
 					if (pick != null) {
 						if (result.Length > 0) result += "\n";
@@ -858,7 +858,7 @@ namespace jargon.stirfried.application
 			}
 			// Judge text stores line breaks as a literal backslash sequence. Here that
 			// two-character form is turned into a real newline after all the tokens are filled in.
-			result = result.Replace("\\\\n", "\n");
+			result = result.Replace("\\n", "\n");
 			
 			return result;
 		}

@@ -13,6 +13,7 @@ namespace jargon.stirfried.application
 		private Material oilmaterial;
 		
 		private List<Ingredient> tintingredients = new List<Ingredient>();
+		private int tinted = 0;
 		
 		public void WokAddOil ()
 		{
@@ -78,10 +79,9 @@ namespace jargon.stirfried.application
 		
 		private void tintOilColor()
 		{
-			if(tintingredients.Count > 0) {
+			if(tintingredients.Count > tinted) {
 				try {
-					Ingredient ing = tintingredients[0];
-					tintingredients.RemoveAt(0);
+					Ingredient ing = tintingredients[tinted++];
 					if(ing.comment != null) {
 						string[] rgba = ing.comment.Split(new Char[] {','});
 						if(rgba.Length == 4) {

@@ -35,7 +35,7 @@ namespace jargon.stirfried.application
 																								// Titles store the line break as the escaped
 																								// two-character sequence; it is replaced here with a
 																								// real newline.
-																								title.text = rd.title.Replace("\\\\n", "\n");
+																								title.text = rd.title.Replace("\\n", "\n");
 																								string tastestrings = string.Empty;
 																								foreach (Ingredient.Taste t in rd.tasteProfile) { tastestrings += t + "\n"; }
 																								tasteList.text = tastestrings;

@@ -28,7 +28,7 @@ namespace jargon.stirfried.application
 																							foreach (RecipeIngredient ri in ingredientList) { ri.clearIngredient(); }
 																							if (rd != null)
 																							{
-																								title.text = rd.title.Replace("\\\\n", "\n");
+																								title.text = rd.title.Replace("\\n", "\n");
 																								string tastestrings = string.Empty;
 																								foreach (Ingredient.Taste t in rd.tasteProfile) { tastestrings += t + "\n"; }
 																								tasteList.text = tastestrings;

@@ -107,7 +107,7 @@ namespace jargon.stirfried.application
 					float stat_score = stat.cookScore() * stat.tossRate();
 					avgCookScore += stat_score;
 				}
-				avgCookScore /= (stats.Count - numNotUsedCookTime);
+				if (stats.Count > numNotUsedCookTime) avgCookScore /= (stats.Count - numNotUsedCookTime);
 			}
 		}
 

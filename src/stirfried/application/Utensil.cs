@@ -91,7 +91,7 @@ namespace jargon.stirfried.application {
 				stirred.Clear();
 				GestureManager.instance.stopStir();
 			} else {
-				utensilPos = transform.position;
+				utensilPos = transform.localPosition;
 			}
 			
 			if( !down && _down ) {

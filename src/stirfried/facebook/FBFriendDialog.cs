@@ -211,10 +211,10 @@ namespace jargon.stirfried.facebook
 		private IEnumerator fetchPicture(string url)
 		{
 			WWW www = new WWW(url);
-			// The texture is applied only after the download finishes. An entry that is rebound
-			// meanwhile can receive an earlier friend's picture.
+			// The texture is applied only after the download finishes, and only while the entry
+			// still shows the friend it was fetched for.
 			yield return www;
-			if (friendavatar.renderer != null && friendavatar.renderer.material != null) {
+			if (url == friend.friendpictureurl && friendavatar.renderer != null && friendavatar.renderer.material != null) {
 				friendavatar.renderer.material.mainTexture = www.texture;
 			}
 		}

@@ -465,9 +465,8 @@ namespace jargon.stirfried.facebook
 			if (FB.IsLoggedIn)
 			{
 				sharelistener = listener;
-				var wwwImage = new WWW("file://" + _filename);
 				var form = new WWWForm();
-				form.AddBinaryData("image", wwwImage.bytes);
+				form.AddBinaryData("image", System.IO.File.ReadAllBytes(_filename));
 				form.AddField("caption", _text);
 				FB.API("me/photos", Facebook.HttpMethod.POST, onShareResult, form);
 			}
@@ -480,6 +479,7 @@ namespace jargon.stirfried.facebook
 				sharelistener = listener;
 				var form = new WWWForm();
 				form.AddBinaryData("image", bytes);
+				form.AddField("caption", _text);
 				FB.API("me/photos", Facebook.HttpMethod.POST, onShareResult, form);
 			}
 		}
@@ -577,13 +577,18 @@ namespace jargon.stirfried.facebook
 				}
 				else
 				{
-					string hxc = j.GetField("source").str;
+					JSONObject source = j.GetField("source");
+					string hxc = (source != null) ? source.str : null;
 					if (hxc != null)
 					{
 						// Escaped slashes in the returned url are undone before it is handed to
 						// the feed dialog.
 						shareimageurl = hxc.Replace("\\/", "/");
 						_Share();
+					}
+					else if (sharelistener != null)
+					{
+						sharelistener.FBShareFail();
 					}
 				}
 			}

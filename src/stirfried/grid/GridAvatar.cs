@@ -101,7 +101,7 @@ public class GridAvatar : MonoBehaviour {
                         }
                     }
 
-                    go.transform.rotation = new Quaternion(0, 0, 0, 0);
+                    go.transform.rotation = Quaternion.identity;
 
                     MultiAvatar avatar = go.GetComponent("MultiAvatar") as MultiAvatar;
                     if (avatar != null)

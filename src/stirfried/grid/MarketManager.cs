@@ -67,6 +67,10 @@ public class MarketManager : MonoBehaviour {
             Singleton<Inventory>.instance.cacheLocal(callback, bundleid, version);
             if (acvid != null) {Singleton<SessionMManager>.instance.logAction(acvid);}
         }
+        else
+        {
+            blackout.SetActive(false);
+        }
     }
 
     private void setMarket(UnityEngine.Object o)

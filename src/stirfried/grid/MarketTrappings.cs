@@ -174,6 +174,7 @@ public class MarketTrappings : MonoBehaviour {
             case Market.Stalls.Root: text = "ROOT VEGETABLES"; break;
             case Market.Stalls.Grain: text = "GRAINS"; break;
             case Market.Stalls.Seasoning: text = "SEASONINGS"; break;
+            case Market.Stalls.Accessories: text = "ACCESSORIES"; break;
             }
             label.text = text;
         }

@@ -149,7 +149,7 @@ namespace jargon.stirfried.grid {
 					(UnityEngine.Random.value - 0.5f)/2,
 					(UnityEngine.Random.value - 0.5f)/2
 				);
-				g.transform.rotation = new Quaternion(0, 0, 0, 0);
+				g.transform.rotation = Quaternion.identity;
 				g.transform.localScale = new Vector3(1,1,1);
 
 				ingredient = g.GetComponent<Ingredient>();
@@ -191,7 +191,7 @@ namespace jargon.stirfried.grid {
 
 			go.transform.parent = holder;
 			go.transform.localPosition = new Vector3(0, 0, 0);
-			go.transform.rotation = new Quaternion(0, 0, 0, 0);
+			go.transform.rotation = Quaternion.identity;
 			go.transform.localScale = new Vector3(1,1,1);
 			
 			go.SetActive(true);

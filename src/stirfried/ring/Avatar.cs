@@ -129,7 +129,7 @@ namespace jargon.stirfried.ring
 					child.transform.localScale = scale;
 					// Resets the world rotation to identity so the model is not tilted by its
 					// parent.
-					child.transform.rotation = new Quaternion();
+					child.transform.rotation = Quaternion.identity;
 				}
 			}
 			catch (System.Exception e)

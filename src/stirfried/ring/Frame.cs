@@ -84,14 +84,15 @@ namespace jargon.stirfried.ring
 
 		private void _OnMouseDown()
 		{
-			// do nothing
+			// A drag measures from where it begins.
+			prevmx = Input.mousePosition.x;
 		}
 		
 		private void _OnMouseDrag()
 		{
 			float mx = Input.mousePosition.x;
 			// A drag gives one step per frame, ignoring distance: right is -1, left is +1, and no
-			// movement gives none. prevmx holds the previous frame's value, starting at 0.
+			// movement gives none. prevmx holds the previous frame's value, starting at the press.
 			if ( prevmx < mx )
 			{
 				spin(-1);

@@ -252,6 +252,8 @@ namespace jargon.stirfried.ring
       }
       public void onFailed( Inventory _inventory) {
         Debug.Log( "NubCallback.onFailed" );
+        // Unbound, so the next rebind loads it again.
+        nub.setBinding( null );
       }
     }
   }

@@ -143,7 +143,7 @@ namespace jargon.stirfried.trac
       try
       {
         Vector3 rp = new Vector3(0,yy,0);
-        Quaternion rq = new Quaternion(0,0,0,0);
+        Quaternion rq = Quaternion.identity;
         GameObject go = UnityEngine.Object.Instantiate(o,rp,rq) as GameObject;
         Ingredient ii = go.GetComponent<Ingredient>();        
         if(ii.whole!=null)

@@ -12,13 +12,13 @@ namespace jargon.unity.morejargon
       JargonGame g = new JargonGame();
       try
       {
-        g.iconurl = jsonobject.GetField("iconurl").str;
-        g.gamename = jsonobject.GetField("gamename").str;
-        g.appstore = jsonobject.GetField("appstore").str;
-        g.amazonmarket = jsonobject.GetField("amazonmarket").str;
-        g.googleplay = jsonobject.GetField("googleplay").str;
-        g.bundleid = jsonobject.GetField("bundleid").str;
-        g.website = jsonobject.GetField("website").str;
+        g.iconurl = Util.getFieldString(jsonobject, "iconurl", null);
+        g.gamename = Util.getFieldString(jsonobject, "gamename", null);
+        g.appstore = Util.getFieldString(jsonobject, "appstore", null);
+        g.amazonmarket = Util.getFieldString(jsonobject, "amazonmarket", null);
+        g.googleplay = Util.getFieldString(jsonobject, "googleplay", null);
+        g.bundleid = Util.getFieldString(jsonobject, "bundleid", null);
+        g.website = Util.getFieldString(jsonobject, "website", null);
       }
       catch (UnityException e)
       {

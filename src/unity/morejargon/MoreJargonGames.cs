@@ -35,9 +35,10 @@ namespace jargon.unity.morejargon
         }
         g.games = list.ToArray();
       }
-      catch (UnityException e)
+      catch (System.Exception e)
       {
         Debug.Log(e);
+        return null;
       }
       return g;
     }

@@ -25,7 +25,7 @@ namespace jargon.unity.x
 			return _encode64 (s);
 		}
 
-		public string decode64 (string s)
+		public static string decode64 (string s)
 		{
 			return _decode64 (s);
 		}
@@ -200,7 +200,7 @@ namespace jargon.unity.x
 			return t;
 		}
 		
-		private string _decode64 (string s)
+		private static string _decode64 (string s)
 		{
 			string t = null;
 			

@@ -31,7 +31,7 @@ namespace jargon.stirfried.application.serveviews
 		#region internal data
 		private const string SERVAL_API_USERNAME = "YOUR_SERVAL_API_USERNAME";
 		private const string SERVAL_API_PASSWORD = "YOUR_SERVAL_API_PASSWORD";
-		private const string SERVAL_API_URL = "http://serval-stage.example/public-service/v1/public-storage";
+		private const string SERVAL_API_URL = "https://serval-stage.example/public-service/v1/public-storage";
 		
 		private TouchScreenKeyboard keyboard = null;
 		private string recipename = string.Empty;
@@ -55,8 +55,8 @@ namespace jargon.stirfried.application.serveviews
 		}
 		
 		/// <summary>
-		/// The keyboard is polled each frame. Its text is copied while it is open, and only on done
-		/// is the name trimmed and shown. On cancel the label keeps its old text.
+		/// The keyboard is polled each frame. Only on done is its text copied, trimmed and shown. On
+		/// cancel the name and the label keep their old text.
 		/// </summary>
 		void Update(){
 			/** this opens/closes every frame while the keyboard is open. Ugly, but there is no better way. */
@@ -65,6 +65,7 @@ namespace jargon.stirfried.application.serveviews
 					keyboard = null;
 				}
 				else if(keyboard.done) {
+					recipename = keyboard.text;
 					keyboard = null;
 					// Names over 15 characters become the first 14 plus "...".
 					if(recipename != null && recipename.Length > 15) {
@@ -72,9 +73,6 @@ namespace jargon.stirfried.application.serveviews
 						recipename += "...";
 					}
 					RecipeName.text = recipename;
-				}
-				else {
-					recipename = keyboard.text;
 				}
 			}
 		}
