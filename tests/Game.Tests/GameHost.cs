@@ -30,6 +30,14 @@ namespace Game.Tests
 
     protected static GameObject Find(string name) { return GameObject.Find(name); }
 
+    /// <summary>The back key held down for a few frames, as a press on the device lasts.</summary>
+    protected static void HoldBack()
+    {
+      Input.keys.Add(KeyCode.Escape);
+      Engine.Run(0.2f);
+      Input.keys.Remove(KeyCode.Escape);
+    }
+
     protected static string Text(string name) { return Find(name).GetComponent<TextMesh>().text; }
 
     protected static bool Red(string name) { return Find(name).GetComponent<TextMesh>().color == Color.red; }

@@ -90,6 +90,9 @@ namespace Game.Tests
       Assert.Equal(4, Model.instance.preppedBundles.Count);
       Assert.Equal(1, Model.instance.pantry.First(s => s.productid == "ing.rice").quant);
       Assert.Contains(LastEffect(), SoundEffects.instance.resultBadclips);
+      // The back key, held for a few frames, steps back to the market only.
+      HoldBack();
+      Assert.Equal("Market", Application.loadedLevelName);
     }
 
     [Fact]

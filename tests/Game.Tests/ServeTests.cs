@@ -55,10 +55,7 @@ namespace Game.Tests
       Do("press FlavorScore");
       Assert.Equal("Flavor NOTES:", Text("scoreDetailPanel/ratingsDetailHeader"));
       Assert.Contains("Suggestions for improvement:", Text("scoreDetailPanel/ratingsDetail"));
-      // The back key held for a few frames steps once.
-      Input.keys.Add(KeyCode.Escape);
-      Engine.Run(0.2f);
-      Input.keys.Remove(KeyCode.Escape);
+      HoldBack();
       Assert.True(Shown("todoViewPanel"));
       Assert.NotNull(Model.instance.player.GetCompletedRecipes()[0].avatarurl);
       Do("press ServeNext");

@@ -137,7 +137,7 @@ public class Market : MonoBehaviour
     }
     private void _Update ()
     {
-        if (Input.GetKey(KeyCode.Escape)) {_Prev();}
+        if (Input.GetKeyDown(KeyCode.Escape)) {_Prev();}
 
         if (fetching && Singleton<SKUManager>.instance.hasFetched()) {
             fetching = false;

@@ -137,7 +137,7 @@ namespace jargon.stirfried.grid {
 		}
 
 		private void _Update() {
-			if (Input.GetKey(KeyCode.Escape))
+			if (Input.GetKeyDown(KeyCode.Escape))
 			{
 				_Prev();
 			}
